@@ -1,0 +1,11 @@
+namespace evroBex
+{
+    public enum AlgorithmType : byte
+    {
+        /// <summary>
+        /// Byte values 0 and 1 select fixed or dynamic Q.
+        /// </summary>
+        FixedQ = 0x00,
+        DynamicQ = 0x01
+    }
+}

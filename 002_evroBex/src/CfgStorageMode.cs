@@ -1,0 +1,11 @@
+namespace evroBex
+{
+    public enum CfgStorageMode : byte
+    {
+        /// <summary>
+        /// Zero saves to both RAM and flash; 1 keeps changes in RAM only.
+        /// </summary>
+        SaveToRamAndFlashMode = 0x00,
+        SaveToRamOnlyMode = 0x01
+    }
+}

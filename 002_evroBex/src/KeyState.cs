@@ -1,0 +1,11 @@
+namespace evroBex
+{
+    public enum KeyState : byte
+    {
+        /// <summary>
+        /// Zero is key up and 1 is key down.
+        /// </summary>
+        KeyUp = 0x00,
+        KeyDown = 0x01
+    }
+}

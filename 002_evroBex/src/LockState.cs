@@ -1,0 +1,12 @@
+namespace evroBex
+{
+    public enum LockState : byte
+    {
+        /// <summary>
+        /// Zero leaves the lock state unchanged, unlike LockStateIncPerma where zero unlocks.
+        /// </summary>
+        NoChanged = 0x00,
+        Unlock = 0x01,
+        Lock = 0x02
+    }
+}

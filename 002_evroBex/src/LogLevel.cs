@@ -1,0 +1,15 @@
+namespace evroBex
+{
+    public enum LogLevel
+    {
+        /// <summary>
+        /// Levels rise in severity from 0 to 5.
+        /// </summary>
+        Trace,
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Fatal
+    }
+}

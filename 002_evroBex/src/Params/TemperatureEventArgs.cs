@@ -1,0 +1,25 @@
+using System;
+using evroBex.Reader;
+
+namespace evroBex.Params
+{
+    /// <summary>
+    /// Temperature reported by a reader.
+    /// </summary>
+    public class TemperatureEventArgs : EventArgs
+    {
+
+        public BaseReader Reader { get; }
+
+        public double Temperature { get; }
+
+        internal object Data { get; }
+
+        public TemperatureEventArgs(BaseReader reader, double temperature, object data)
+        {
+            Reader = reader;
+            Temperature = temperature;
+            Data = data;
+        }
+    }
+}

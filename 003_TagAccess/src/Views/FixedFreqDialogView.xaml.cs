@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace TagAccess.Views
+{
+    /// <summary>
+    /// FixedFreqDialogView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class FixedFreqDialogView : UserControl
+    {
+        /// <summary>
+        /// コンストラクター
+        /// </summary>
+        public FixedFreqDialogView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// UserControl Loaded
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Focus is set on Loaded, once the box is in the visual tree and can accept it.
+            ValueTextBox.Focus();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using TagAccess.Utilities;
+
+namespace TagAccess.Views
+{
+    /// <summary>
+    /// HttpPostView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class HttpPostView : UserControl
+    {
+        /// <summary>
+        /// コンストラクター
+        /// </summary>
+        public HttpPostView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// UserControl Loaded
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Focus is set on Loaded, once the URL box is in the visual tree.
+            URLTextBox.Focus();
+        }
+
+        private void NumberChecker(object sender, TextCompositionEventArgs e)
+        {
+            // A true result from General.NumberChecker cancels the typed text before it reaches
+            // the box.
+            e.Handled = General.NumberChecker(e.Text);
+        }
+    }
+}

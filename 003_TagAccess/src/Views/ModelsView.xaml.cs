@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace TagAccess.Views
+{
+    public partial class ModelsView : UserControl
+    {
+
+        /// <summary>
+        /// InitializeComponent loads the XAML content and must run before any named element is
+        /// used.
+        /// </summary>
+        public ModelsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -12,6 +12,8 @@ namespace STUHFL_cs
         /// </summary>
         GENERIC = 1,
         NONE = 0,
+        NO_ERROR = NONE,
+        STUHFL_ERR_NOERROR = NONE,
         NOMEM = -1,
         BUSY = -2,
         IO = -3,
@@ -97,6 +99,7 @@ namespace STUHFL_cs
     {
         OFF = 0,    /// 100% ASK modulation
         ON = 1,     /// 90% ASK modulation   
+        ENABLED = ON,
     }
 
     /// <summary>
@@ -273,6 +276,7 @@ namespace STUHFL_cs
         S1 = 1,    /// Session 1 which does inventory persistency between 500ms and 5s
         S2 = 2,    /// Session 2 which does inventory persistency for more than 2s
         S3 = 3,    /// Session 3 which does inventory persistency for more than 2s
+        SESSION_S0 = S0,
     }
 
     public enum STUHFL_D_GEN2_TARGET

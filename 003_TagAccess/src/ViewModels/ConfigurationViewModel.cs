@@ -10,9 +10,7 @@ using TagAccess.Utilities;
 using TagAccess.Models;
 using Prism.Commands;
 using GongSolutions.Wpf.DragDrop;
-using TagAccess.ViewModels.UC;
 using System.Windows.Threading;
-using TagAccess.Models.Cs463;
 
 namespace TagAccess.ViewModels
 {

@@ -9,7 +9,6 @@ using TagAccess.Models.Properties;
 using TagAccess.Utilities;
 using evroBex;
 
-using DataFormat = TagAccess.Models.DataFormat;
 
 namespace TagAccess.ViewModels
 {

@@ -16,14 +16,12 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.ObjectModel;
-using Prism.Events;
 using Prism.Commands;
 
 using Newtonsoft.Json;
 using TagAccess.Services;
 using TagAccess.Properties;
 using TagAccess.UI;
-using TagAccess.ViewModels.Items;
 using TagAccess.ViewModels.Dialog;
 using TagAccess.Models.Events;
 using TagAccess.Models.Config;

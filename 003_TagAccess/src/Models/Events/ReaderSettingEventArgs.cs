@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static evroBex.RFIDRdr2;
 
 namespace TagAccess.Models.Events
 {

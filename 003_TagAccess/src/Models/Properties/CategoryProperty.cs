@@ -1,4 +1,3 @@
-using TagAccess.Models.PhyWiFi;
 
 namespace TagAccess.Models.Properties
 {

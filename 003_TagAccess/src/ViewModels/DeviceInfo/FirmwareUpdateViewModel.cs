@@ -6,8 +6,6 @@ using Microsoft.Win32;
 using Prism.Commands;
 using TagAccess.Utilities;
 using evroBex;
-using evroBex.Asynchronous;
-using evroBex.Packet;
 using evroBex.Reader;
 using TagAccess.Models;
 

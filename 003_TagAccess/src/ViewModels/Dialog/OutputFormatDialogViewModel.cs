@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Collections.Generic;
 using System.Windows.Input;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using System.Linq;
 using Prism.Commands;
 using TagAccess.Models;

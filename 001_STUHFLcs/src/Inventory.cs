@@ -93,6 +93,7 @@ public class STUHFL_T_Gen2_Inventory
     /// </summary>
     public STUHFL_ERR Start(InventoryCycleDelegate cycleDelegate, InventoryFinishedDelegate finishedDelegate)
     {
+        NativeStructs.STUHFL_T_InventoryData _nativeData = new NativeStructs.STUHFL_T_InventoryData();
         try
         {
             _cycleDelegate = cycleDelegate;
@@ -101,12 +102,10 @@ public class STUHFL_T_Gen2_Inventory
             _finishedCallback = OnFinished;
 
             NativeStructs.STUHFL_T_InventoryOption _nativeOption = ToNative();
-            NativeStructs.STUHFL_T_InventoryData _nativeData = new NativeStructs.STUHFL_T_InventoryData();
             _nativeData.tagList = Marshal.AllocHGlobal(Marshal.SizeOf<NativeStructs.STUHFL_T_InventoryTag>() * _tagListSizeMax);
             _nativeData.tagListSize = 0;
             _nativeData.tagListSizeMax = (uint)_tagListSizeMax;
             STUHFL_ERR error = NativeMethods.Inventory_RunnerStart(ref _nativeOption, _cycleCallback, _finishedCallback, ref _nativeData);
-            Marshal.FreeHGlobal(_nativeData.tagList);
             System.GC.KeepAlive(this);
             return error;
         }
@@ -114,6 +113,10 @@ public class STUHFL_T_Gen2_Inventory
         {
             System.Console.WriteLine(exception.ToString());
             return STUHFL_ERR.DLL;
+        }
+        finally
+        {
+            Marshal.FreeHGlobal(_nativeData.tagList);
         }
     }
 

@@ -6,6 +6,7 @@ namespace evroBex
         /// DEVICE_STATE_UNKNOWN
         /// </summary>
         Stop = 0x00,
+        Idle = Stop,
         /// <summary>
         /// DEVICE_STATE_ISO_INVENTORY
         /// </summary>
@@ -38,6 +39,8 @@ namespace evroBex
         /// DEVICE_STATE_ISO_BLOCKWRITE
         /// </summary>
         BlockWrite = 0x0D,
+        Session_Start = 0x0E,
+        Session_Cancel = 0x0F,
         /// <summary>
         /// DEVICE_STATE_BARCODE_READING
         /// </summary>

@@ -35,6 +35,11 @@ namespace evroBex
         /// <summary>
         /// For RESU-03.
         /// </summary>
-        Notification = 0x06
+        Notification = 0x06,
+
+        /// <summary>
+        /// Tag session start/cancel raised by the RM300P module; no device case handles it.
+        /// </summary>
+        TagOperation = 0x07
     }
 }

@@ -15,6 +15,10 @@ namespace evroBex
         /// <summary>
         /// RM300P (Mini RFID)
         /// </summary>
-        RM300P = 0x02
+        RM300P = 0x02,
+        UH66 = 0x03,
+        RM300P_BT = 0x04,
+        UHF = 0x05,
+        Reader = 0x06
     }
 }

@@ -6,6 +6,7 @@ namespace evroBex
         /// Response - ERR_NO_ERROR
         /// </summary>
         NoError = 0x0000,
+        Success = NoError,
         /// <summary>
         /// Response - ERR_OTHER_ERROR_GENERAL
         /// </summary>

@@ -7,6 +7,10 @@ namespace evroBex
         /// </summary>
         Clear = 0x00,
         Add = 0x01,
-        ClearAdd = 0x02
+        ClearAdd = 0x02,
+        Basic = 0x03,
+        WithDiagnositcs = 0x04,
+        Repeat = 0x05,
+        SingleUse = 0x06
     }
 }

@@ -161,8 +161,8 @@ namespace evroBex.Device
         /// <summary>
         /// The allowed range of antennaId is set by each subclass.
         /// </summary>
-        public abstract AntennaState GetAntennaState(int antennaId);
-        public abstract void SetAntennaState(AntennaState antennaState);
+        public abstract Device.Params.AntennaState GetAntennaState(int antennaId);
+        public abstract void SetAntennaState(Device.Params.AntennaState antennaState);
 
         public abstract AntennaSetting GetAntennaSetting(int antennaId);
         public abstract void SetAntennaSetting(AntennaSetting antennaSetting);

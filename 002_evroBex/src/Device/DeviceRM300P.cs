@@ -493,7 +493,7 @@ namespace evroBex.Device
         }
 
         //取得天綫狀態
-        public override AntennaState GetAntennaState(int antennaId)
+        public override Device.Params.AntennaState GetAntennaState(int antennaId)
         {
             Params.AntennaState ret;
             if (ModuleUHFType == ModuleUHFType.RM300P)
@@ -517,7 +517,7 @@ namespace evroBex.Device
         }
 
         //設置天綫狀態
-        public override void SetAntennaState(AntennaState antennaState)
+        public override void SetAntennaState(Device.Params.AntennaState antennaState)
         {
             if (ModuleUHFType == ModuleUHFType.RM300P)
             {

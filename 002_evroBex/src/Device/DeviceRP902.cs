@@ -1338,7 +1338,7 @@ namespace evroBex.Device
         /// </summary>
         /// <param name="antennaId">Antenna ID</param>
         /// <returns>Antenna State</returns>
-        public override AntennaState GetAntennaState(int antennaId)
+        public override Device.Params.AntennaState GetAntennaState(int antennaId)
         {
             throw new ReaderException(ResultCode.NotSupported);
         }
@@ -1347,7 +1347,7 @@ namespace evroBex.Device
         /// Set antenna state
         /// </summary>
         /// <param name="antennaState">Antenna State</param>
-        public override void SetAntennaState(AntennaState antennaState)
+        public override void SetAntennaState(Device.Params.AntennaState antennaState)
         {
             throw new ReaderException(ResultCode.NotSupported);
         }

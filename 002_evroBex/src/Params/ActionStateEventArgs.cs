@@ -18,7 +18,7 @@ namespace evroBex.Params
 
         internal object Data { get; }
 
-        public ActionStateEventArgs(BaseReader reader, ResultCode resultCode, ActionState actionState, object data)
+        public ActionStateEventArgs(BaseReader reader, ResultCode resultCode, ActionState actionState, object data = null)
         {
             Reader = reader;
             ResultCode = resultCode;

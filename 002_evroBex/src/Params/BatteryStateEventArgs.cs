@@ -14,7 +14,7 @@ namespace evroBex.Params
 
         internal object Data { get; }
 
-        public BatteryStateEventArgs(BaseReader reader, int battery, object data)
+        public BatteryStateEventArgs(BaseReader reader, int battery, object data = null)
         {
             Reader = reader;
             Battery = battery;

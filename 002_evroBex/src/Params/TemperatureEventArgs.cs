@@ -15,7 +15,7 @@ namespace evroBex.Params
 
         internal object Data { get; }
 
-        public TemperatureEventArgs(BaseReader reader, double temperature, object data)
+        public TemperatureEventArgs(BaseReader reader, double temperature, object data = null)
         {
             Reader = reader;
             Temperature = temperature;

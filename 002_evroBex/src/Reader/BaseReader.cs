@@ -292,19 +292,19 @@ namespace evroBex.Reader
 
 			switch (moduleUHFType)
 			{
-				case UHF.ModuleUHFType.None:
+				case ModuleUHFType.None:
 					BaseUHF = null;
 					break;
 
-				case UHF.ModuleUHFType.ST25RU3993:
+				case ModuleUHFType.ST25RU3993:
 					BaseUHF = new UHF.UHFST25RU3993(this);
 					break;
 
-				case UHF.ModuleUHFType.RM100:
+				case ModuleUHFType.RM100:
 					BaseUHF = null;
 					break;
 
-				case UHF.ModuleUHFType.RM300P:
+				case ModuleUHFType.RM300P:
 					BaseUHF = new UHFRM300P(this);
 					break;
 			}
@@ -1516,11 +1516,11 @@ namespace evroBex.Reader
 		/// </summary>
 		/// <param name="antennaId"></param>
 		/// <returns>A System.Device.Params.AntennaState value that represents the antenna state.</returns>
-		public AntennaState GetAntennaState(int antennaId)
+		public Device.Params.AntennaState GetAntennaState(int antennaId)
 		{
 			lock (_lockDevice)
 			{
-				AntennaState retVal;
+				Device.Params.AntennaState retVal;
 				try
 				{
 					// antennaId is passed on without any check here, so any range check is left to
@@ -1544,7 +1544,7 @@ namespace evroBex.Reader
 		/// Sets the antenna state.
 		/// </summary>
 		/// <param name="antennaState">A System.Device.Params.AntennaState value that represents the antenna state.</param>
-		public void SetAntennaState(AntennaState antennaState)
+		public void SetAntennaState(Device.Params.AntennaState antennaState)
 		{
 			lock (_lockDevice)
 			{

@@ -67,21 +67,9 @@ namespace evroBex.Transport
 
                 BluetoothDeviceInfo device = new BluetoothDeviceInfo(BluetoothAddress.Parse(this.MacAddress));
                 device.SetServiceState(BluetoothService.SerialPort, true);
-                // Only the first SerialPort service record's channel is used.
-                ServiceRecord[] records = device.GetServiceRecords(BluetoothService.SerialPort);
-                int RFcommChannelNumber = -1;
-                foreach (ServiceRecord record in records)
-                {
-                    RFcommChannelNumber = ServiceRecordHelper.GetRfcommChannelNumber(record);       // this is the port specified for device to which we need to connect.
-                    break;
-                }
-
-                if (RFcommChannelNumber != -1)
-                {
-                    BluetoothEndPoint bluetoothEndPoint = new BluetoothEndPoint(device.DeviceAddress, BluetoothService.Empty, RFcommChannelNumber);  // connect a particular device to the bluetooth client.
-                    bluetoothClient.Connect(bluetoothEndPoint);
-                    rwStream = bluetoothClient.GetStream();
-                }
+                // The RFCOMM channel of the SerialPort service is looked up by the connect itself.
+                bluetoothClient.Connect(device.DeviceAddress, BluetoothService.SerialPort);
+                rwStream = bluetoothClient.GetStream();
                 ConnectState = ConnectState.Connected;
                 return true;
             }

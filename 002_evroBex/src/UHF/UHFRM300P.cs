@@ -1613,11 +1613,11 @@ namespace evroBex.UHF
         /// <summary>
         /// Gets the antenna state
         /// </summary>
-        public AntennaState GetAntennaState(int antennaId)
+        public Device.Params.AntennaState GetAntennaState(int antennaId)
         {
             // The antenna and GPIO methods call neither AssertAction nor AssertModule. They run
             // even while an inventory is in progress and only wait for the module lock.
-            AntennaState antennaState;
+            Device.Params.AntennaState antennaState;
             lock (_lockModule)
             {
                 try
@@ -1640,7 +1640,7 @@ namespace evroBex.UHF
         /// <summary>
         /// Sets the antenna state
         /// </summary>
-        public void SetAntennaState(AntennaState antennaState)
+        public void SetAntennaState(Device.Params.AntennaState antennaState)
         {
             // The antenna state is sent to the module as given, without reading the current value
             // first.
@@ -2778,7 +2778,7 @@ namespace evroBex.UHF
             }
 
             // A module of UNKNOWN type is treated as NotSupported rather than invalid.
-            if (_module.ModuleUHFType == ModuleUHFType.UNKNOWN)
+            if (_module.ModuleUHFType == ModuleUHFType.None)
             {
                 _reader.LastError = ResultCode.NotSupported;
                 uniLogger.E(TAG, string.Format("AssertModule() - Failed to not supported"));

@@ -30,7 +30,7 @@ namespace evroBex.UHF.Module
         /// Hooks the rfid events into this module's forwarders, so every module instance receives
         /// and forwards them.
         /// </summary>
-        public ModuleUHFRM300P(IReader reader = null) : base(reader, ModuleUHFType.MODULE_UHF_RM300P)
+        public ModuleUHFRM300P(IReader reader = null) : base(reader, ModuleUHFType.RM300P)
         {
             TAG = nameof(ModuleUHFRM300P);
 
@@ -65,7 +65,7 @@ namespace evroBex.UHF.Module
             ProgressRateEvent?.Invoke(null, rate);
         }
 
-        private void TriggerActionStateEvent(object sender, Params.ActionState args)
+        private void TriggerActionStateEvent(object sender, ActionState args)
         {
             ActionStateEvent?.Invoke(null, args);
         }
@@ -74,7 +74,7 @@ namespace evroBex.UHF.Module
         /// Forwards to the protocol with the command and state narrowed to byte and int. protocol
         /// must be set before this is called.
         /// </summary>
-        internal void TriggerEvent(Protocol.CommandType actionCmd, ActionState actionState, RESPONSE_ERRCODE ret)
+        internal void TriggerEvent(CommandType actionCmd, ActionState actionState, RESPONSE_ERRCODE ret)
         {
             protocol.TriggerEvent((byte)actionCmd, (int)actionState, ret);
         }
@@ -162,6 +162,11 @@ namespace evroBex.UHF.Module
                 return moduleSerialNumber.SerialNumber;
             }
         }
+
+        /// <summary>
+        /// The module library has no SKU query, so the SKU is reported as not known.
+        /// </summary>
+        public SKUId SkuId => SKUId.Unknown;
 
         /// <summary>
         /// Queried without the device handle, so this works before Connect.
@@ -491,7 +496,7 @@ namespace evroBex.UHF.Module
         /// <summary>
         /// antennaId is cast to byte, so values above 255 wrap. For example, 257 queries antenna 1.
         /// </summary>
-        public AntennaState GetAntennaState(int antennaId)
+        public Device.Params.AntennaState GetAntennaState(int antennaId)
         {
             NativeStructs.AntennaStateParms parms = new NativeStructs.AntennaStateParms
             {
@@ -507,11 +512,11 @@ namespace evroBex.UHF.Module
                 throw new ReaderException(code);
             }
             uniLogger.I(this.TAG, $"Get AntennaState antennaId:[{moduleAntennaState.Parms.antennaId}], state:[{moduleAntennaState.Parms.state}]");
-            return new AntennaState(moduleAntennaState.Parms.antennaId,
+            return new Device.Params.AntennaState(moduleAntennaState.Parms.antennaId,
                 moduleAntennaState.Parms.state);
         }
 
-        public void SetAntennaState(AntennaState antennaState)
+        public void SetAntennaState(Device.Params.AntennaState antennaState)
         {
             NativeStructs.AntennaStateParms parms = new NativeStructs.AntennaStateParms
             {

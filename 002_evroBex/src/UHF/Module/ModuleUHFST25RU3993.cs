@@ -70,7 +70,7 @@ namespace evroBex.UHF.Module
         #region Constructor
 
         public ModuleUHFST25RU3993(IReader reader, IProtocol protocol)
-            : base(reader, ModuleUHFType.ModuleUHFST25RU3993, protocol)
+            : base(reader, ModuleUHFType.ST25RU3993, protocol)
         {
             TAG = "ModuleUHFST25RU3993";
 
@@ -196,7 +196,7 @@ namespace evroBex.UHF.Module
                         param2.Commit();
                     }
 
-                    return param.Profile;
+                    return (GlobalBandType)param.Profile;
                 }
 
                 uniLogger.E(TAG, string.Format("Failed to get region [{0}]", ResultCodeConvert.ValueOf(ret)));
@@ -206,7 +206,7 @@ namespace evroBex.UHF.Module
             set
             {
                 var param = new STUHFL_T_ST25RU3993_FreqProfile();
-                param.Profile = value;
+                param.Profile = (STUHFL_D_PROFILE)value;
                 var ret = param.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
                 {
@@ -246,13 +246,13 @@ namespace evroBex.UHF.Module
             {
                 var session = GetInventoryCfg().queryParams.session;
                 uniLogger.I(TAG, string.Format("Get Session [{0}]", session));
-                return session;
+                return (Session)session;
             }
 
             set
             {
                 var invGen2Cfg = GetInventoryCfg();
-                invGen2Cfg.queryParams.session = value;
+                invGen2Cfg.queryParams.session = (STUHFL_D_GEN2_SESSION)value;
 
                 var ret = invGen2Cfg.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
@@ -271,13 +271,13 @@ namespace evroBex.UHF.Module
             {
                 var target = GetInventoryCfg().queryParams.target;
                 uniLogger.I(TAG, string.Format("Get Target [{0}]", target));
-                return target;
+                return (Target)target;
             }
 
             set
             {
                 var invGen2Cfg = GetInventoryCfg();
-                invGen2Cfg.queryParams.target = value;
+                invGen2Cfg.queryParams.target = (STUHFL_D_GEN2_TARGET)value;
 
                 var ret = invGen2Cfg.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
@@ -296,13 +296,13 @@ namespace evroBex.UHF.Module
             {
                 var tagEncoding = GetProtocolCfg().coding;
                 uniLogger.I(TAG, string.Format("Get Encoding [{0}]", tagEncoding));
-                return tagEncoding;
+                return (Encoding)tagEncoding;
             }
 
             set
             {
                 var protocolCfg = GetProtocolCfg();
-                protocolCfg.coding = value;
+                protocolCfg.coding = (STUHFL_D_GEN2_CODING)value;
 
                 var ret = protocolCfg.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
@@ -500,7 +500,7 @@ namespace evroBex.UHF.Module
 
                 var sku = param.SKUType;
                 uniLogger.I(TAG, string.Format("Get SKU [{0}]", sku));
-                return sku;
+                return (SKUType)sku;
             }
         }
 
@@ -528,13 +528,13 @@ namespace evroBex.UHF.Module
             {
                 var tari = GetProtocolCfg().tari;
                 uniLogger.I(TAG, string.Format("Get TARI [{0}]", tari));
-                return tari;
+                return (TARIType)tari;
             }
 
             set
             {
                 var protocolCfg = GetProtocolCfg();
-                protocolCfg.tari = value;
+                protocolCfg.tari = (STUHFL_D_GEN2_TARI)value;
 
                 var ret = protocolCfg.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
@@ -553,13 +553,13 @@ namespace evroBex.UHF.Module
             {
                 var blf = GetProtocolCfg().blf;
                 uniLogger.I(TAG, string.Format("Get BLF[] - ({0})", blf));
-                return blf;
+                return (BLFType)blf;
             }
 
             set
             {
                 var protocolCfg = GetProtocolCfg();
-                protocolCfg.blf = value;
+                protocolCfg.blf = (STUHFL_D_GEN2_BLF)value;
 
                 var ret = protocolCfg.Commit();
                 if (ret != STUHFL_ERR.NO_ERROR)
@@ -759,13 +759,13 @@ namespace evroBex.UHF.Module
 
                 var beeper = param.Beeper;
                 uniLogger.I(TAG, string.Format("Get Beeper [{0}]", beeper));
-                return beeper;
+                return (BeeperState)beeper;
             }
 
             set
             {
                 var param = new STUHFL_T_Beeper();
-                param.Beeper = value;
+                param.Beeper = (STUHFL_D_BEEPER)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -809,13 +809,13 @@ namespace evroBex.UHF.Module
 
                 var readMode = param.ReadMode;
                 uniLogger.I(TAG, string.Format("Get Read Mode() - [{0}]", readMode));
-                return readMode;
+                return (ReadMode)readMode;
             }
 
             set
             {
                 var param = new STUHFL_T_ReadMode();
-                param.ReadMode = value;
+                param.ReadMode = (STUHFL_D_READ_MODE)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -922,7 +922,7 @@ namespace evroBex.UHF.Module
                 }
                 else
                 {
-                    var findDevice = new Device.Params.FindDevice(param.Mode, param.Timeout);
+                    var findDevice = new Device.Params.FindDevice((FindDeviceMode)param.Mode, param.Timeout);
                     uniLogger.I(TAG, string.Format("Get find device[{0}]", findDevice));
                     return findDevice;
                 }
@@ -940,7 +940,7 @@ namespace evroBex.UHF.Module
 
                 var param = new STUHFL_T_FindDevice
                 {
-                    Mode = value.Mode, 
+                    Mode = (STUHFL_D_FIND_DEVICE_MODE)value.Mode, 
                     Timeout = (byte) timeout
                 };
 
@@ -969,13 +969,13 @@ namespace evroBex.UHF.Module
 
                 var operatingMode = param.OperatingMode;
                 uniLogger.I(TAG, string.Format("Get Operating Mode [{0}]", operatingMode));
-                return operatingMode;
+                return (OperatingMode)operatingMode;
             }
 
             set
             {
                 var param = new STUHFL_T_OperatingMode();
-                param.OperatingMode = value;
+                param.OperatingMode = (STUHFL_D_OPERATING_MODE)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -1001,13 +1001,13 @@ namespace evroBex.UHF.Module
 
                 var dataFormat = param.DataFormat;
                 uniLogger.I(TAG, string.Format("Get Data Format [{0}]", dataFormat));
-                return dataFormat;
+                return (DataFormat)dataFormat;
             }
 
             set
             {
                 var param = new STUHFL_T_DataFormat();
-                param.DataFormat = value;
+                param.DataFormat = (STUHFL_D_DATA_FORMAT)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -1034,13 +1034,13 @@ namespace evroBex.UHF.Module
                 var dataInfo = param.DataInfo;
 
                 uniLogger.I(TAG, string.Format("Get Data Info [{0}]", dataInfo));
-                return dataInfo;
+                return (DataInfo)dataInfo;
             }
 
             set
             {
                 var param = new STUHFL_T_DataInfo();
-                param.DataInfo = value;
+                param.DataInfo = (STUHFL_D_DATA_INFO)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -1097,13 +1097,13 @@ namespace evroBex.UHF.Module
 
                 var dataTerminator = param.DataTerminator;
                 uniLogger.I(TAG, string.Format("Get Data Terminator [{0}]", dataTerminator));
-                return dataTerminator;
+                return (DataTerminator)dataTerminator;
             }
 
             set
             {
                 var param = new STUHFL_T_DataTerminator();
-                param.DataTerminator = value;
+                param.DataTerminator = (STUHFL_D_DATA_TERMINATOR)value;
                 var ret = ResultCodeConvert.ValueOf(param.Commit());
                 if (ret != ResultCode.NoError)
                 {
@@ -1632,7 +1632,7 @@ namespace evroBex.UHF.Module
                         return result;
                     }
                 }
-                else if ((byte) bank == (byte) BankType.RESERVED && !isPasswordChange)
+                else if ((byte) bank == (byte) BankType.Reserved && !isPasswordChange)
                 {
                     // Words 2 and 3 of the reserved bank hold the access password, one 4-character
                     // half each. After such a word is written, the matching half of newPassword is
@@ -1972,11 +1972,11 @@ namespace evroBex.UHF.Module
             var param = new RFIDConfig
             {
                 ContinuousMode = _continuousMode,
-                Target = invGen2config.queryParams.target,
-                Session = invGen2config.queryParams.session,
-                Encoding = protCfg.coding,
-                TARIType = protCfg.tari,
-                BLFType = protCfg.blf,
+                Target = (Target)invGen2config.queryParams.target,
+                Session = (Session)invGen2config.queryParams.session,
+                Encoding = (Encoding)protCfg.coding,
+                TARIType = (TARIType)protCfg.tari,
+                BLFType = (BLFType)protCfg.blf,
                 Algorithm = invGen2config.antiCollision.adaptiveQ ? AlgorithmType.DynamicQ : AlgorithmType.FixedQ,
                 FastMode = invGen2config.inventoryOption.fast,
                 ToggleTarget = invGen2config.queryParams.toggleTarget,
@@ -2044,8 +2044,8 @@ namespace evroBex.UHF.Module
             _inventoryIdleTime = rfidConfig.IdleTime;
 
             // check and commit settings only when modifications are occurred.
-            var invIsDirty = invGen2Cfg.queryParams.target != rfidConfig.Target ||
-                             invGen2Cfg.queryParams.session != rfidConfig.Session ||
+            var invIsDirty = (Target)invGen2Cfg.queryParams.target != rfidConfig.Target ||
+                             (Session)invGen2Cfg.queryParams.session != rfidConfig.Session ||
                              invGen2Cfg.antiCollision.adaptiveQ != (rfidConfig.Algorithm == AlgorithmType.DynamicQ) ||
                              invGen2Cfg.inventoryOption.fast != rfidConfig.FastMode ||
                              invGen2Cfg.queryParams.toggleTarget != rfidConfig.ToggleTarget ||
@@ -2053,8 +2053,8 @@ namespace evroBex.UHF.Module
                              invGen2Cfg.antiCollision.maxQ != (rfidConfig.MaxQ & 0xFF) ||
                              invGen2Cfg.antiCollision.minQ != (rfidConfig.MinQ & 0xFF);
 
-            invGen2Cfg.queryParams.target = rfidConfig.Target;
-            invGen2Cfg.queryParams.session = rfidConfig.Session;
+            invGen2Cfg.queryParams.target = (STUHFL_D_GEN2_TARGET)rfidConfig.Target;
+            invGen2Cfg.queryParams.session = (STUHFL_D_GEN2_SESSION)rfidConfig.Session;
             invGen2Cfg.antiCollision.adaptiveQ = rfidConfig.Algorithm == AlgorithmType.DynamicQ;
             invGen2Cfg.inventoryOption.fast = rfidConfig.FastMode;
             invGen2Cfg.queryParams.toggleTarget = rfidConfig.ToggleTarget;
@@ -2062,13 +2062,13 @@ namespace evroBex.UHF.Module
             invGen2Cfg.antiCollision.maxQ = (byte) (rfidConfig.MaxQ & 0xFF);
             invGen2Cfg.antiCollision.minQ = (byte) (rfidConfig.MinQ & 0xFF);
 
-            var protocolIsDirty = protCfg.coding != rfidConfig.Encoding ||
-                                  protCfg.tari != rfidConfig.TARIType ||
-                                  protCfg.blf != rfidConfig.BLFType;
+            var protocolIsDirty = (Encoding)protCfg.coding != rfidConfig.Encoding ||
+                                  (TARIType)protCfg.tari != rfidConfig.TARIType ||
+                                  (BLFType)protCfg.blf != rfidConfig.BLFType;
 
-            protCfg.coding = rfidConfig.Encoding;
-            protCfg.tari = rfidConfig.TARIType;
-            protCfg.blf = rfidConfig.BLFType;
+            protCfg.coding = (STUHFL_D_GEN2_CODING)rfidConfig.Encoding;
+            protCfg.tari = (STUHFL_D_GEN2_TARI)rfidConfig.TARIType;
+            protCfg.blf = (STUHFL_D_GEN2_BLF)rfidConfig.BLFType;
 
             var powerIsDirty = txRxCfg.txOutputLevel != (sbyte) (rfidConfig.Power - 30);
             txRxCfg.txOutputLevel = (sbyte) (rfidConfig.Power - 30);
@@ -2314,9 +2314,9 @@ namespace evroBex.UHF.Module
                         action.mode = isUsed
                             ? (STUHFL_D_GEN2_SELECT_MODE) 1
                             : (STUHFL_D_GEN2_SELECT_MODE) 2;
-                        action.target = select.Target;
+                        action.target = (STUHFL_D_GEN2_SELECT_TARGET)select.Target;
                         action.action = (byte) select.Action;
-                        action.memoryBank = select.Bank;
+                        action.memoryBank = (STUHFL_D_GEN2_MEMORY_BANK)select.Bank;
                         action.mask = StringUtil.ToBytes(select.Pattern);
                         // Length is a bit count and is cast to byte, so values above 255 wrap.
                         action.maskBitLength = (byte) select.Length;

@@ -26,7 +26,7 @@ namespace evroBex.Util.Diagnotics
         {
             // On .NET Framework, Encoding.Default is the machine's ANSI code page, so the text
             // depends on system settings.
-            return Encoding.Default.GetString(data, offset, length);
+            return System.Text.Encoding.Default.GetString(data, offset, length);
         }
 
         public static string ToRawString(byte[] data)

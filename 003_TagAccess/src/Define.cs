@@ -22,6 +22,17 @@ namespace TagAccess
         Radio,              // Show radio button list
 
         Inventory,          // UC for inventory
+
+        Item,               // Show an item row with a delete button
+
+        // Other names the property classes use for the same types
+        Common = Normal,
+        TitleProperty = Normal,
+        CategoryProperty = Category,
+        Combine = CombineProperty,
+        Hint = HintProperty,
+        RadioProperty = Radio,
+        InventoryTable = Inventory,
     }
 
     /// <summary>

@@ -20,6 +20,9 @@ namespace TagAccess.Services
         Disconnect, // Device disconnected
         LowBatteryPower, // Caution low battery power
         Exit, // Exit application
+
+        Information = Message, // The plain message balloon
+        Reconnect = Disconnect, // Home device disconnected, waiting to reconnect
     }
 
     /// <summary>

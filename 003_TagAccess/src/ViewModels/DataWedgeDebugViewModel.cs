@@ -105,6 +105,16 @@ namespace TagAccess.ViewModels
         }
 
         /// <summary>
+        /// Appends the current Output to the output textbox, which Save writes and Clear empties.
+        /// A dropped read (null Output) appends nothing.
+        /// </summary>
+        private void OnStart()
+        {
+            TextBoxData += Output;
+            NotifyPropertyChanged("TextBoxData");
+        }
+
+        /// <summary>
         /// Saves output textbox contents to a file.
         /// </summary>
         private void OnSave()

@@ -98,6 +98,11 @@ namespace TagAccess.ViewModels
             DataEditingOptionsViewModel.Update(dataWedgeSettings.DataEditingOptionsConfig);
         }
 
+        public override void Update(DataEditingOptionsConfig config)
+        {
+            DataEditingOptionsViewModel.Update(config);
+        }
+
         internal void UpdateRuleEdit(DataWedgeSettings dataWedgeSettings)
         {
             DataEditingOptionsViewModel.UpdateRuleEdit(dataWedgeSettings.DataEditingOptionsConfig);

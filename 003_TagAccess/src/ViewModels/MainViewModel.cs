@@ -42,6 +42,8 @@ using WindowsInput;
 using RJCP.IO.Ports;
 using System.Management;
 using evroBex.UHF;
+using DetectDevice = TagAccess.Models.DetectDevice;
+using Encoding = System.Text.Encoding;
 
 namespace TagAccess.ViewModels
 {
@@ -1593,7 +1595,7 @@ namespace TagAccess.ViewModels
                 {
                     _detectDevice.RemoveSkipPort(e.Reader.Address);
                     _configurationViewModel.UpdateConnectState(e.ConnectState);
-                    _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), e.Reader.DeviceType.ToString()), null);
+                    _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), e.Reader.DeviceType.ToString()), (ReaderSetting)null);
 
                     ReleaseHomeReader();
 
@@ -1824,14 +1826,14 @@ namespace TagAccess.ViewModels
             if (_configurationViewModel == null)
             {
                 _configurationViewModel = new ConfigurationViewModel(this, device, IsExtended);
-                _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), model.Model.ToString()), null); // cannot use device, because the data might be cleared
+                _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), model.Model.ToString()), (ReaderSetting)null); // cannot use device, because the data might be cleared
             }
             else
             {
                 _configurationViewModel.UpdateDevice(device);
                 _configurationViewModel.UpdateDeviceConfig(device);
                 _configurationViewModel.ShowDeviceConfig(IsExtended);
-                _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), model.Model.ToString()), null);
+                _configurationViewModel.UpdateScannedDataAntennaImageVisibility((DeviceType)Enum.Parse(typeof(DeviceType), model.Model.ToString()), (ReaderSetting)null);
                 _configurationViewModel.UpdateConnectState(device.ConnectState);
                 _configurationViewModel.UpdateAppSettings(TagAccessConfig.AppSettingsConfig, model.Model);
 
@@ -3061,7 +3063,7 @@ namespace TagAccess.ViewModels
 
             // Every change except reader settings refreshes the configuration view and is written
             // to disk. Reader settings go to the device only and are not saved here.
-            if (configType != Utilities.TagAccessConfigType.HomeDeviceSetting)
+            if (configType != TagAccessConfigType.HomeDeviceSetting)
             {
                 if (_configurationViewModel != null)
                 {

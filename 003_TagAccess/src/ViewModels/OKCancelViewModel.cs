@@ -3,7 +3,7 @@ using Prism.Commands;
 
 namespace TagAccess.ViewModels
 {
-    public class BaseOperationViewModel
+    public class OKCancelViewModel
     {
         private DelegateCommand _okCommand;
         private DelegateCommand _cancelCommand;

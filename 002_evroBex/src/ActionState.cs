@@ -58,6 +58,10 @@ namespace evroBex
         /// <para>Stop(CMD = ActionState + 0x01)</para>
         /// <para>NON Parm.</para>
         /// </summary>
-        InventoryAndDecode = 0x30001
+        InventoryAndDecode = 0x30001,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        BufferRead = ReadMemory6c,
+        BufferWrite = WriteMemory6c,
+        KillDevice = Kill
     }
 }

@@ -10,6 +10,9 @@ namespace evroBex
         BLF_213 = 0x08,
         BLF_256 = 0x09,
         BLF_320 = 0x0C,
-        BLF_640 = 0x0F
+        BLF_640 = 0x0F,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        BLF_128 = 0x10,
+        BLF_250 = 0x11
     }
 }

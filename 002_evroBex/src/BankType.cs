@@ -17,6 +17,8 @@ namespace evroBex
         /// <summary>
         /// Values 0 to 3 cover the four tag memory banks.
         /// </summary>
-        User = 0x03
+        User = 0x03,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        ReservedBank = Reserved
     }
 }

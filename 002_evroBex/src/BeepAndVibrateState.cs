@@ -6,6 +6,8 @@ namespace evroBex
         /// Byte values 0 and 1 turn beep and vibrate off or on.
         /// </summary>
         Off = 0x00,
-        On = 0x01
+        On = 0x01,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Disable = Off
     }
 }

@@ -20,6 +20,10 @@ namespace evroBex
         /// <summary>
         /// Serial Device.
         /// </summary>
-        Serial = 0x05
+        Serial = 0x05,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        None = Unknown,
+        Com = Serial,
+        USB = 0x06
     }
 }

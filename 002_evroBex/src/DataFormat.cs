@@ -10,6 +10,9 @@ namespace evroBex
         /// <summary>
         /// ASCII format.
         /// </summary>
-        ASCII = 0x01
+        ASCII = 0x01,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Hex = HEX,
+        Ascii = ASCII
     }
 }

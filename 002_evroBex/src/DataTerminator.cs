@@ -12,6 +12,12 @@ namespace evroBex
         /// </summary>
         CR_LF = 0x01,
 
-        Tab = 0x02
+        Tab = 0x02,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Terminator_None = None,
+        Terminator_EnterKey = CR_LF,
+        Terminator_Tab = Tab,
+        CR = 0x03,
+        LF = 0x04
     }
 }

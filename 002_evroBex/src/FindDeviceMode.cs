@@ -19,6 +19,9 @@ namespace evroBex
         /// <summary>
         /// Value 3 combines vibrate and beep.
         /// </summary>
-        VibrateBeep = 0x03
+        VibrateBeep = 0x03,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Audio = Beep,
+        Vibration = Vibrate
     }
 }

@@ -9,6 +9,11 @@ namespace evroBex
         PermaUnlock = 0x01,
         Lock = 0x02,
         PermaLock = 0x03,
-        NoChanged = 0x04
+        NoChanged = 0x04,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Locked = Lock,
+        Unlocked = Unlock,
+        PermaLocked = PermaLock,
+        PermaUnlocked = PermaUnlock
     }
 }

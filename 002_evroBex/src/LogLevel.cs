@@ -10,6 +10,8 @@ namespace evroBex
         Info,
         Warning,
         Error,
-        Fatal
+        Fatal,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Warn = Warning
     }
 }

@@ -12,6 +12,8 @@ namespace evroBex
         BA = 0x04,
         BN = 0x05,
         NA = 0x06,
-        NM = 0x07
+        NM = 0x07,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Action0 = AB
     }
 }

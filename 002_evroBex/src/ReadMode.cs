@@ -11,6 +11,15 @@ namespace evroBex
 
         CounterRead = 0x02,
 
-        RapidRead = 0x03
+        RapidRead = 0x03,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        EPC = 0x04,
+        EPC_TID = 0x05,
+        EPC_Data = 0x06,
+        EPC_TID_Data = 0x07,
+        Normal = 0x08,
+        HTS = 0x09,
+        HTSPlus = 0x0A,
+        LIDAll = 0x0B
     }
 }

@@ -36,6 +36,22 @@ namespace evroBex
         /// RF_226 is 0xE2 and RF_225 is 0xE1.
         /// </summary>
         RF_226 = 0xE2,//226 Best Performance / Broadest Band for Max Power
-        RF_225 = 0xE1 //225 Best Performance / Small Band with Max Power
+        RF_225 = 0xE1, //225 Best Performance / Small Band with Max Power
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        DSB_ASK_FM0_40KHz = 0x01,
+        DSB_ASK_Miller2_300KHz = 0x02,
+        DSB_ASK_FM0_400KHz = 0x03,
+        PR_ASK_Miller2_250KHz = 0x04,
+        PR_ASK_Miller4_250KHz = 0x05,
+        PR_ASK_Miller4_300KHz = 0x06,
+        PR_ASK_Miller4_640KHz = 0x07,
+        DPR_ASK_Miller2_250KHz = 0x08,
+        SSB_ASK_FM0_40KHz_R2000_RM300P = 0x09,
+        SSB_ASK_FM0_160KHz_R2000_RM300P = 0x0A,
+        SSB_ASK_FM0_320KHz = 0x0B,
+        PR_ASK_Miller4_400KHz = 0x0C,
+        PR_ASK_FM0_400KHz = 0x0D,
+        PR_ASK_FM0_640KHz = 0x0E,
+        PR_ASK_Miller2_160KHz = 0x0F
     }
 }

@@ -9,6 +9,10 @@ namespace evroBex
 
         T_12_50 = 0x01,
 
-        T_25_00 = 0x02
+        T_25_00 = 0x02,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Tari_6_25us = T_6_25,
+        Tari_25us = T_25_00,
+        Tari_7_14us = 0x03
     }
 }

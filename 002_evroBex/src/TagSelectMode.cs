@@ -11,6 +11,9 @@ namespace evroBex
         Basic = 0x03,
         WithDiagnositcs = 0x04,
         Repeat = 0x05,
-        SingleUse = 0x06
+        SingleUse = 0x06,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Disable = Clear,
+        ToNotOnPersistence = 0x07
     }
 }

@@ -7,6 +7,8 @@ namespace evroBex
         /// </summary>
         EntireEPC = 0x00,
 
-        PartialEPC = 0x01
+        PartialEPC = 0x01,
+        // Names TagAccess uses: an alias keeps the value above, a new name has a value of its own.
+        Disable = EntireEPC
     }
 }

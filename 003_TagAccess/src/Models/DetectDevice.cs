@@ -88,7 +88,7 @@ namespace TagAccess.Models
                 {
                     if (!SkipPorts.Contains(port))
                     {
-                        var transport = new TransportSerial(DeviceType.RP901, port, baudRate);
+                        var transport = new TransportSerial(DeviceType.Unknown, port, baudRate);
                         var reader = new UHFReader(transport);
                         reader.DetectDeviceEvent += OnDetectDeviceEvent;
                         reader.DetectFinishedEvent += OnDetectFinishedEvent;
@@ -257,14 +257,14 @@ namespace TagAccess.Models
                 {
                     if (device.DeviceName.StartsWith("RP902"))
                     {
-                        Trace($"Find RP902: {(device.DeviceName)} - {device.DeviceAddress} - {(device.Remembered)} - {device.LastSeen} - {device.LastUsed}");
-                        if (!device.Remembered)
+                        Trace($"Find RP902: {(device.DeviceName)} - {device.DeviceAddress} - {(device.Authenticated)}");
+                        if (!device.Authenticated)
                         {
                             TriggerDetectDevice(new DetectDeviceEventArgs(DeviceType.RP902X_BT, device.DeviceName, "", device.DeviceAddress.ToString(), "", ConnectType.Bluetooth));
                         }
                         else
                         {
-                            var detectTime = (IsWin10) ? Math.Abs(DateTime.Now.Subtract(device.LastSeen).TotalSeconds) : Math.Abs(device.LastSeen.Subtract(device.LastUsed).TotalSeconds);
+                            var detectTime = 0; // InTheHand 4.2.5 keeps no last-seen time; its DiscoverDevices returns the devices in range.
                             if (detectTime > 60)
                             {
                                 Trace($"Skip {device.DeviceName}");

@@ -30,7 +30,7 @@ namespace TagAccess.Models
         private void DetectSerialDevice(int baudRate)
         {
             Utilities.Logger.Info("Start Detect Serial Device");
-            var transport = new TransportSerial(DeviceType.RP901, _homeDevice.Port, baudRate);
+            var transport = new TransportSerial(DeviceType.Unknown, _homeDevice.Port, baudRate);
             _detectReader = new UHFReader(transport);
             _detectReader.DetectDeviceEvent += OnDetectDeviceEvent;
             _detectReader.DetectFinishedEvent += OnDetectFinishedEvent;

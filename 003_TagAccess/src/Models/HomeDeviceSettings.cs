@@ -146,7 +146,7 @@ namespace TagAccess.Models
             // DataFormat
             BaseSetting dataFormat = new BaseSetting() { ID = ConfigID.DataFormat };
             dataFormat.RealValue = readerSetting.Settings[ConfigID.DataFormat];
-            dataFormat.Add(DataFormat.ACSII.ToString());
+            dataFormat.Add(DataFormat.Ascii.ToString());
             dataFormat.Add(DataFormat.Hex.ToString());
             dataFormat.Translate();
             AddProperties(dataFormat);

@@ -117,7 +117,7 @@ namespace TagAccess.ViewModels
         private bool _doHttpPost = false;
         private int _baudRate = 0;
 
-        private UHFReader HomeReader { get; set; }
+        private UHFReader HomeReader { get => General.HomeReader; set => General.HomeReader = value; }
 
         #region COMMAND_DELEGATE
         private DelegateCommand _homeCmd = null;

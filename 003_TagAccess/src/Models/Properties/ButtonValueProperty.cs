@@ -56,9 +56,9 @@ namespace TagAccess.Models.Properties
                                 var g4State = HomeReader.GetGpioPinsState(4);
 
                                 var vm = new GPIOSettingDialogViewModel();
-                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO2, g2Direction, g2State);
-                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO3, g3Direction, g3State);
-                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO4, g4Direction, g4State);
+                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO2, (GPIOSettingDialogViewModel.GPIODirection)g2Direction, (GPIOSettingDialogViewModel.GPIOState)g2State);
+                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO3, (GPIOSettingDialogViewModel.GPIODirection)g3Direction, (GPIOSettingDialogViewModel.GPIOState)g3State);
+                                vm.SyncValue(GPIOSettingDialogViewModel.GPIO.GPIO4, (GPIOSettingDialogViewModel.GPIODirection)g4Direction, (GPIOSettingDialogViewModel.GPIOState)g4State);
                                 dialog.ShowDialog(General.Translate("GpioPinsSettings"), vm, (result) =>
                                 {
                                     if (bool.Parse(result))

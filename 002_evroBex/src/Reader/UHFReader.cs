@@ -115,7 +115,7 @@ namespace evroBex.Reader
                             // all on the same address and baud rate, and leaves BaseDevice null
                             // until a probe succeeds.
                             var transportSerial = (TransportSerial)baseTransport;
-                            foreach (DeviceType deviceType in Enum.GetValues(typeof(DeviceType)))
+                            foreach (DeviceType deviceType in System.Linq.Enumerable.Distinct(Enum.GetValues<DeviceType>()))
                             {
                                 if (deviceType == DeviceType.Unknown)
                                     continue;

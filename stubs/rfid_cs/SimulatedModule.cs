@@ -153,7 +153,7 @@ namespace rfid_cs
         Task _events = Task.CompletedTask;
         readonly ManualResetEventSlim _inventoryFinished = new ManualResetEventSlim(true);
         bool _inventoryActive;
-        bool _cancel;
+        volatile bool _cancel;
         int _runnerThread;
         bool _cwOn;
         DateTime _txUntil = DateTime.MinValue;

@@ -11,6 +11,7 @@ using evroBex;
 using evroBex.Reader;
 
 using TagAccess.Utilities;
+using TagAccess.ViewModels.DeviceInfo;
 using TagAccess.Views;
 
 namespace TagAccess.ViewModels
@@ -207,7 +208,14 @@ namespace TagAccess.ViewModels
             {
                 // ShowDialog is modal, and Invoke blocks the calling thread until the dialog
                 // closes.
-                Application.Current.Dispatcher.Invoke(() => new FirmwareUpdateView().ShowDialog());            
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    // The view model takes the home reader from General.HomeReader.
+                    var viewModel = new FirmwareUpdateViewModel();
+                    var view = new FirmwareUpdateView { DataContext = viewModel };
+                    viewModel.RequestClose += (s, e) => view.Dispatcher.Invoke(view.Close);
+                    view.ShowDialog();
+                });
             }
         }
         #endregion

@@ -1204,7 +1204,12 @@ namespace TagAccess.ViewModels
 
                 if (TagAccessConfig.NetworkDataWedge(HomeReader.DeviceType))
                 {
-                    TagAccessConfig.StreamToTCP(HomeReader.DeviceType);
+                    if (TagAccessConfig.StreamToTCP(HomeReader.DeviceType))
+                    {
+                        var outputInterface = TagAccessConfig.DataWedgeConfig.GetTarget(HomeReader.DeviceType).DataOutputInterface;
+                        // The returned task is not awaited; any failure is logged inside.
+                        DoStreamToTCPAsync(outputData, outputInterface.IP, outputInterface.Port);
+                    }
 
                     if (TagAccessConfig.HttpPost(HomeReader.DeviceType))
                     {
@@ -2586,6 +2591,28 @@ namespace TagAccess.ViewModels
             catch (Exception e)
             {
                 Logger.Error(string.Format("Do Http Post exception {0}", e));
+            }
+        }
+
+        /// <summary>
+        /// Sends one edited tag over its own TCP connection to the configured IP and port.
+        /// </summary>
+        public async Task DoStreamToTCPAsync(string data, string ip, int port)
+        {
+            Logger.Trace("Stream to TCP " + ip + ":" + port + " with data " + data);
+
+            try
+            {
+                using (var tcpClient = new System.Net.Sockets.TcpClient())
+                {
+                    await tcpClient.ConnectAsync(ip, port);
+                    byte[] byteArray = Encoding.UTF8.GetBytes(data);
+                    await tcpClient.GetStream().WriteAsync(byteArray, 0, byteArray.Length);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Error(string.Format("Stream to TCP exception {0}", e));
             }
         }
 

@@ -450,6 +450,18 @@ namespace TagAccess.ViewModels
             Microsoft.Win32.SystemEvents.PowerModeChanged += new Microsoft.Win32.PowerModeChangedEventHandler(SystemPowerModeChanged);
 
             TagAccessConfig = ConfigUtil.InitConfig();
+            // With auto-apply on, the chosen file is applied at start the way Import applies one.
+            // The switch and its path are kept, so the next start applies the file again.
+            var appSettings = TagAccessConfig.AppSettingsConfig;
+            if (appSettings.AutoApplyConfiguration && ConfigUtil.AssertConfig(appSettings.AutoApplyConfigurationPath))
+            {
+                Logger.Info("Auto apply configuration " + appSettings.AutoApplyConfigurationPath);
+                TagAccessConfig = ConfigUtil.LoadConfig(appSettings.AutoApplyConfigurationPath);
+                TagAccessConfig.AppSettingsConfig.AutoApplyConfiguration = true;
+                TagAccessConfig.AppSettingsConfig.AutoApplyConfigurationPath = appSettings.AutoApplyConfigurationPath;
+                ConfigUtil.SaveConfig(TagAccessConfig);
+                AppSelectedProfileSetting = "Default";
+            }
             _baudRate = int.Parse(TagAccessConfig.AppSettingsConfig.BaudRate);
             _lastConnect = ConfigUtil.LoadLastConnectConfig();
             _threadCancelToken = new CancellationTokenSource();

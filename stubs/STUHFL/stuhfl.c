@@ -98,7 +98,7 @@ static struct {
 static void defaults(void)
 {
     memset(&S, 0, sizeof S);
-    S.profile.profile = 1; /* Europe */
+    S.profile.profile = 2; /* USA */
     S.lbt = (FreqLBT){ 1, 0, 31, 1 };
     S.txRx = (TxRxCfg){ -2, 3, 0, 1, 3 };
     S.hop = (FreqHop){ 400, 400, 0 };
@@ -406,7 +406,8 @@ EXPORT int Set_FindDevice(uint8_t *v) { pthread_once(&once, init); pthread_mutex
 EXPORT int Get_Register(Register *r) { pthread_once(&once, init); pthread_mutex_lock(&lock); r->data = S.registers[r->addr % sizeof S.registers]; pthread_mutex_unlock(&lock); return ERR_NONE; }
 
 EXPORT int Set_MultiCmdFlag(int flag) { (void)flag; return ERR_NONE; }
-EXPORT int Get_SKU(uint8_t *v) { *v = 0; return ERR_NONE; }
+/* The simulated reader is a US unit. */
+EXPORT int Get_SKU(uint8_t *v) { *v = 2; return ERR_NONE; }
 EXPORT int Get_Temperature(uint8_t *v) { *v = 25; return ERR_NONE; }
 EXPORT int Get_BatteryInfo(uint8_t *v) { *v = 100; return ERR_NONE; }
 

@@ -232,7 +232,8 @@ namespace rfid_cs
     /// <summary>
     /// Sends the image file to the module in packets on the calling thread, raising the progress
     /// in whole percent up to 100. A missing file is an invalid parameter, an empty one an invalid
-    /// format. Once CancelUpdate is set, every update on this object stops before its next packet.
+    /// format. An update that starts clears an earlier cancel; CancelUpdate set during the update
+    /// stops it before its next packet.
     /// </summary>
     public class rfid_FirmwareUpdate
     {
@@ -242,6 +243,7 @@ namespace rfid_cs
 
         public RESPONSE_ERRCODE Execute(IntPtr handle, string filename)
         {
+            CancelUpdate = false;
             if (SimulatedModule.Find(handle) == null)
                 return RESPONSE_ERRCODE.RESPONSE_FAIL;
             if (!File.Exists(filename))

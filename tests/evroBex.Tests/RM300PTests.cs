@@ -204,7 +204,11 @@ namespace evroBex.Tests
                 File.WriteAllBytes(image, new byte[4096]);
                 Assert.Equal(ResultCode.NoError, _reader.FirmwareUpdate(image));
                 Assert.Equal(100, _progress.Last());
+                // TagAccess cancels after every attempt; the next update still runs to the end.
                 _reader.FirmwareUpdateCancel();
+                _progress.Clear();
+                Assert.Equal(ResultCode.NoError, _reader.FirmwareUpdate(image));
+                Assert.Equal(100, _progress.Last());
             }
             finally
             {

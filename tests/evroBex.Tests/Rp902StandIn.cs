@@ -59,7 +59,7 @@ namespace evroBex.Tests
             _rp902 = Start(Path.Combine(AppContext.BaseDirectory, "rp902-standin"), device, SerialNumber, BluetoothMac);
         }
 
-        private static Process Start(string file, params string[] args)
+        internal static Process Start(string file, params string[] args)
         {
             var info = new ProcessStartInfo(file) { UseShellExecute = false };
             foreach (string arg in args)
@@ -67,7 +67,7 @@ namespace evroBex.Tests
             return Process.Start(info);
         }
 
-        private static void WaitFor(string path)
+        internal static void WaitFor(string path)
         {
             for (int i = 0; i < 100 && !File.Exists(path); i++)
                 Thread.Sleep(50);

@@ -111,11 +111,11 @@ namespace evroBex.Reader
                             BaseDevice = new DeviceRM300P(this, baseTransport);
                             break;
                         case DeviceType.Unknown:
-                            // Unknown over serial makes one probe for each concrete device type,
-                            // all on the same address and baud rate, and leaves BaseDevice null
-                            // until a probe succeeds.
+                            // Unknown over serial makes one probe for each device type built above
+                            // (RP902, RM300P), all on the same address and baud rate, and leaves
+                            // BaseDevice null until a probe succeeds.
                             var transportSerial = (TransportSerial)baseTransport;
-                            foreach (DeviceType deviceType in System.Linq.Enumerable.Distinct(Enum.GetValues<DeviceType>()))
+                            foreach (DeviceType deviceType in new[] { DeviceType.RP902, DeviceType.RM300P })
                             {
                                 if (deviceType == DeviceType.Unknown)
                                     continue;

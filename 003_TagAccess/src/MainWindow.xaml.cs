@@ -6,7 +6,8 @@ namespace TagAccess
 {
     /// <summary>
     /// The main window. It applies the view model's resize requests to its own size and reports
-    /// its size back, since MainViewModel decides the extended layout from it.
+    /// its size back, since MainViewModel decides the extended layout from it. Closing hides it to
+    /// the tray; the tray's Exit ends the program, and a shutdown ignores the cancel.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -14,6 +15,7 @@ namespace TagAccess
         {
             InitializeComponent();
             DataContextChanged += OnDataContextChanged;
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
             SizeChanged += (s, e) => (DataContext as MainViewModel)?.SizeChanged((int)e.NewSize.Width, (int)e.NewSize.Height);
         }
 

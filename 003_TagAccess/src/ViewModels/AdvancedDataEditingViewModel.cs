@@ -298,7 +298,7 @@ namespace TagAccess.ViewModels
         public bool CanClose(object parameter)
         {
             // 檢查 Rule 名稱長度
-            if (((string)parameter).Trim().Length == 0)
+            if (string.IsNullOrWhiteSpace((string)parameter))
             {
                 IDialogService messageService = new DialogService();
                 var message = new MessageDialogViewModel()

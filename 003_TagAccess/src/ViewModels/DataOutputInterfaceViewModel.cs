@@ -12,9 +12,10 @@ using TagAccess.Models.Events;
 namespace TagAccess.ViewModels
 {
     /// <summary>
-    /// Edit rows for data output: keyboard and network forwarding, the HTTP target with its
-    /// interval, the authentication method and, only under basic authentication, username and
-    /// password. Edits are written back into _config and passed on as OutputInterface changes.
+    /// Edit rows for data output: keyboard and network forwarding, the TCP target with its port,
+    /// the HTTP target with its interval, the authentication method and, only under basic
+    /// authentication, username and password. Edits are written back into _config and passed on
+    /// as OutputInterface changes.
     /// </summary>
     public class DataOutputInterfaceViewModel : BaseViewModel, IDisposable
     {
@@ -108,6 +109,7 @@ namespace TagAccess.ViewModels
 
             this.DataOutputInterfaceProperty.Add(propertyDictionary[ConfigID.KeyboardDataWedge]);
             this.DataOutputInterfaceProperty.Add(propertyDictionary[ConfigID.NetworkDataWedge]);
+            this.DataOutputInterfaceProperty.Add(propertyDictionary[ConfigID.NetworkDataWedgeTCP]);
                         
             this.DataOutputInterfaceProperty.Add(propertyDictionary[ConfigID.NetworkDataWedgeHttp]);
 
@@ -258,6 +260,18 @@ namespace TagAccess.ViewModels
             pNetworkDataWedgeProperty.SyncValue();
 
             propertyDictionary.Add(pNetworkDataWedgeProperty.ID, pNetworkDataWedgeProperty);
+
+            //tcp
+            CheckBoxValueProperty pNetworkDataWedgeTCPProperty = new CheckBoxValueProperty(settingDictionary[ConfigID.NetworkDataWedgeTCP]);
+
+            // Same IP=..., Port=... summary that Update rebuilds after IP or port edits.
+            pNetworkDataWedgeTCPProperty.CombineValue = settingDictionary[ConfigID.NetworkDataWedgeIP].Name + "=" + settingDictionary[ConfigID.NetworkDataWedgeIP].Value + ", " + settingDictionary[ConfigID.NetworkDataWedgePort].Name + "=" + settingDictionary[ConfigID.NetworkDataWedgePort].Value;
+            pNetworkDataWedgeTCPProperty.Level = 1;
+
+            pNetworkDataWedgeTCPProperty.AddBaseSetting(settingDictionary[ConfigID.NetworkDataWedgeIP]);
+            pNetworkDataWedgeTCPProperty.AddBaseSetting(settingDictionary[ConfigID.NetworkDataWedgePort]);
+
+            propertyDictionary.Add(pNetworkDataWedgeTCPProperty.ID, pNetworkDataWedgeTCPProperty);
             
             //http            
             CheckBoxValueProperty pNetworkDataWedgeHttpProperty = new CheckBoxValueProperty(settingDictionary[ConfigID.NetworkDataWedgeHttp]);

@@ -825,7 +825,7 @@ namespace TagAccess.ViewModels
 
         public void ShowHome()
         {
-            _configurationViewModel.ResetScannedDataCommand();
+            _configurationViewModel?.ResetScannedDataCommand();
             Logger.Trace("Show Home");
             SelectedViewModel = _homeViewModel;
         }
@@ -837,7 +837,7 @@ namespace TagAccess.ViewModels
 
             if (openFileDialog.ShowDialog() == true)
             {
-                _configurationViewModel.ResetScannedDataCommand();
+                _configurationViewModel?.ResetScannedDataCommand();
                 // The file is checked before loading. A file that fails the check leaves the
                 // current config in place and shows an error.
                 if (ConfigUtil.AssertConfig(openFileDialog.FileName))
@@ -900,7 +900,7 @@ namespace TagAccess.ViewModels
                 dialogReslut = bool.Parse(result);
                 if (dialogReslut)
                 {
-                    _configurationViewModel.ResetScannedDataCommand();
+                    _configurationViewModel?.ResetScannedDataCommand();
                     TagAccessConfig = new TagAccessConfig();
                     ConfigUtil.SaveConfig(TagAccessConfig);
                     AppSelectedProfileSetting = "Default";
@@ -909,7 +909,7 @@ namespace TagAccess.ViewModels
                     {
                         // Turns carrier-wave output off on a connected RM300P. The finally block
                         // refreshes the views even when that call throws.
-                        if (_homeDevice.ConnectState == ConnectState.Connected && HomeReader.DeviceType == DeviceType.RM300P)
+                        if (_homeDevice?.ConnectState == ConnectState.Connected && HomeReader.DeviceType == DeviceType.RM300P)
                         {
                             HomeReader.CWOff();
                         }
@@ -2053,7 +2053,7 @@ namespace TagAccess.ViewModels
                         break;
                     case ConfigID.TagOperationAccess:
                         offset = 2;
-                        length = 2;
+                        length = data.Length;
                         // Stored so OnAccessResult can tell which password a reserved-bank write
                         // result belongs to: 0 is the kill password, 2 the access password.
                         _reservedBankOffset = offset;
@@ -2071,7 +2071,7 @@ namespace TagAccess.ViewModels
                         break;
                     case ConfigID.TagOperationKill:
                         offset = 0;
-                        length = 2;
+                        length = data.Length;
                         _reservedBankOffset = offset;
                         bank = (int)BankType.ReservedBank;
 
@@ -2477,6 +2477,7 @@ namespace TagAccess.ViewModels
             {
                 string username = TagAccessConfig.Username(HomeReader.DeviceType);
                 string password = TagAccessConfig.Password(HomeReader.DeviceType);
+                _authHeaderScheme = "Basic";
                 // Basic-authentication pair, so "user" and "pass" become "user:pass" and encode to
                 // "dXNlcjpwYXNz". ASCII encoding turns any non-ASCII character into '?'.
                 string val = username + ":" + password;
@@ -2589,8 +2590,8 @@ namespace TagAccess.ViewModels
             {
                 var httpClient = new HttpClient();
                 httpClient.DefaultRequestHeaders.ExpectContinue = false; // https://stackoverflow.com/a/2172721
-                // The scheme is the configured authentication method. The parameter is only filled
-                // for basic authentication; otherwise it stays empty.
+                // The scheme is Basic under basic authentication, with the encoded pair as its
+                // parameter; otherwise it is the configured method and the parameter stays empty.
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(_authHeaderScheme, _authBase64String);
 
                 // The body is the bare comma-joined list labelled as form-urlencoded; no key=value
@@ -2931,6 +2932,7 @@ namespace TagAccess.ViewModels
                     // AppSelectedProfileSetting still holds the old name at this point, and the
                     // DataWedge check below compares against it. It is updated last.
                     TagAccessConfig.ProfileConfig.UpdateProfileSetting(model, AppSelectedProfileSetting, id, value);
+                    _profileName = string.Empty;
 
                     if (id == ConfigID.ProfileName)
                     {
@@ -3204,9 +3206,9 @@ namespace TagAccess.ViewModels
 
             try
             {
-                // _profileName is cleared on every connect, so the first profile after connecting
-                // is always pushed. After that, repeated requests for the same profile are
-                // skipped.
+                // _profileName is cleared on every connect and after every profile edit, so the
+                // first profile after either is always pushed. After that, repeated requests for
+                // the same profile are skipped.
                 if (_profileName == profileName)
                 {
                     return;

@@ -117,9 +117,6 @@ namespace evroBex.Reader
                             var transportSerial = (TransportSerial)baseTransport;
                             foreach (DeviceType deviceType in new[] { DeviceType.RP902, DeviceType.RM300P })
                             {
-                                if (deviceType == DeviceType.Unknown)
-                                    continue;
-
                                 var detectDevice = new DetectDevice(new TransportSerial(deviceType, transportSerial.Address, transportSerial.BaudRate));
                                 detectDevice.DetectDeviceEvent += OnDetectDeviceEvent;
                                 detectDevice.DetectFinishedEvent += OnDetectFinishedEvent;

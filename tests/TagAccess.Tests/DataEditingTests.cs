@@ -94,6 +94,33 @@ namespace TagAccess.Tests
         }
 
         /// <summary>
+        /// RuleListViewModel.Drop: the dragged rule's Index and the drop's InsertIndex, a position in
+        /// the list before the move, handed to SwitchRule.
+        /// </summary>
+        [Fact]
+        public void DroppedRuleLandsWhereItIsDropped()
+        {
+            var config = new TagAccessConfig();
+            foreach (string name in new[] { "A", "B", "C" })
+            {
+                config.DataWedgeConfig.AddRule(DeviceType.RM300P, new DataEditingRuleEventArgs { DataEditingType = DataEditingType.Advanced, RuleName = name, ConfigRule = ConfigRuleType.Add });
+            }
+            List<DataEditingRule> rules = config.GeDataEditingOptionsConfig(DeviceType.RM300P).GetDataEditingRules(DataEditingType.Advanced);
+            string Drop(string name, int insertIndex)
+            {
+                DataEditingRule rule = rules.Find(r => r.Name == name);
+                config.DataWedgeConfig.SwitchRule(DeviceType.RM300P, new DataEditingRuleEventArgs
+                {
+                    Index = rule.Index, DataEditingType = DataEditingType.Advanced, RuleName = name, ConfigRule = ConfigRuleType.Switch, TargetIndex = insertIndex
+                });
+                return string.Join(",", rules.ConvertAll(r => r.Name));
+            }
+
+            Assert.Equal("B,A,C", Drop("A", 2));
+            Assert.Equal("C,B,A", Drop("C", 0));
+        }
+
+        /// <summary>
         /// A failed Validation: StopAction ends the rule (EmptyData then drops the read), otherwise
         /// the later actions go on with the data as processed or emptied.
         /// </summary>

@@ -114,6 +114,7 @@ namespace TagAccess.ViewModels
         {
             // Every child except the profile view model gets the login state.
             _isLogin = isLogin;
+            NotifyPropertyChanged("AdminVisiable");
             ReadTagViewModel.NotifyLoginChanged(_isLogin);
             OperationsViewModel.NotifyLoginChanged(_isLogin);
             EditingEpcViewModel.NotifyLoginChanged(_isLogin);

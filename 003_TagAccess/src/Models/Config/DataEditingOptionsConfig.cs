@@ -159,8 +159,7 @@ namespace TagAccess.Models.Config
         public void InsertRule(DataEditingType dataEditingType, int index, DataEditingRule newRule)
         {
             // An index one past the end is pulled back by one. With 3 rules, index 4 inserts at 3,
-            // the end; index 5 still throws. SwitchRule relies on this after its removal shortens
-            // the list.
+            // the end; index 5 still throws.
             TargetType(dataEditingType).Insert(index - (TargetType(dataEditingType).Count < index ? 1 : 0), newRule);
             Reorder(dataEditingType);
         }
@@ -347,7 +346,6 @@ namespace TagAccess.Models.Config
             action.Value = value;
             action.Enabled = enabled;
             // Uses the same pull-back as InsertRule. With 2 actions, index 3 inserts at 2.
-            // SwitchAction relies on this after its removal shortened the list.
             Actions.Insert(index - (Actions.Count < index ? 1 : 0), action);
             Reorder();
         }

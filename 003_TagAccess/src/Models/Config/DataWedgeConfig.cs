@@ -215,9 +215,10 @@ namespace TagAccess.Models.Config
         }
 
         /// <summary>
-        /// Moves an action by removing it at Index and then inserting at TargetIndex in the
-        /// shortened list. With [A,B,C], moving A to 3 leaves [B,C], and the insert pull-back gives
-        /// [B,C,A]. The inserted action takes its type, value and enabled flag from the event args.
+        /// Moves an action by removing it at Index and then inserting at TargetIndex, a position in
+        /// the list before the move; a downward move inserts one place earlier in the shortened list.
+        /// With [A,B,C], moving A to 2 gives [B,A,C]. The inserted action takes its type, value and
+        /// enabled flag from the event args.
         /// </summary>
         internal void SwitchAction(DeviceType model, DataEditingActionEventArgs eventArgs)
         {
@@ -225,7 +226,7 @@ namespace TagAccess.Models.Config
             target.DataEditingOptionsConfig.RemoveAction(eventArgs.DataEditingType, eventArgs.RuleName, eventArgs.Index);
 
             target.DataEditingOptionsConfig.InsertAction(eventArgs.DataEditingType, eventArgs.RuleName,
-                eventArgs.TargetIndex, eventArgs.DataEditingAction, eventArgs.Value, eventArgs.Enabled);
+                eventArgs.TargetIndex - (eventArgs.Index < eventArgs.TargetIndex ? 1 : 0), eventArgs.DataEditingAction, eventArgs.Value, eventArgs.Enabled);
         }
 
         internal void UpdateAction(DeviceType model, DataEditingActionEventArgs eventArgs)
@@ -257,7 +258,8 @@ namespace TagAccess.Models.Config
 
         /// <summary>
         /// Moves a rule: it is copied, every rule with that name is removed, and the copy is
-        /// inserted at TargetIndex. With [A,B,C], moving A to 3 gives [B,C] and then [B,C,A].
+        /// inserted at TargetIndex, a position in the list before the move; a downward move inserts
+        /// one place earlier in the shortened list. With [A,B,C], moving A to 2 gives [B,A,C].
         /// </summary>
         public void SwitchRule(DeviceType model, DataEditingRuleEventArgs e)
         {
@@ -276,7 +278,7 @@ namespace TagAccess.Models.Config
             }
 
             target.DataEditingOptionsConfig.RemoveRule(e.DataEditingType, e.RuleName);
-            target.DataEditingOptionsConfig.InsertRule(e.DataEditingType, e.TargetIndex, rule);
+            target.DataEditingOptionsConfig.InsertRule(e.DataEditingType, e.TargetIndex - (e.Index < e.TargetIndex ? 1 : 0), rule);
         }
 
         internal void EnableRule(DeviceType model, DataEditingRuleEventArgs e)

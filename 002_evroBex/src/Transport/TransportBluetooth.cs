@@ -155,7 +155,7 @@ namespace evroBex.Transport
                     // The cap is the number of bytes still wanted; anything beyond it stays queued
                     // for the next Read.
                     int gotBytesLen = _byteQueue.Dequeue(tempArray, length - readLength);
-                    Array.Copy(tempArray, 0, data, readLength, gotBytesLen);
+                    Array.Copy(tempArray, 0, data, offset + readLength, gotBytesLen);
 
                     readLength += gotBytesLen;
 

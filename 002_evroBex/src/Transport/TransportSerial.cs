@@ -261,7 +261,7 @@ namespace evroBex.Transport
 
                     byte[] tempArray = new byte[_byteQueue.GetSize()];  // getting the bytes from all the queue.
                     int gotBytesLen = _byteQueue.Dequeue(tempArray, length - readLength);
-                    Array.Copy(tempArray, 0, data, readLength, gotBytesLen);
+                    Array.Copy(tempArray, 0, data, offset + readLength, gotBytesLen);
 
                     readLength += gotBytesLen;
 

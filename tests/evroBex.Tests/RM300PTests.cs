@@ -108,6 +108,10 @@ namespace evroBex.Tests
             _reader.FastId = FastIdSetting.On;
             Inventory();
             Assert.Equal(Tid1, _reads.First().TID);
+
+            // A password that is not hex is refused at once, and the reader stays free.
+            Assert.Equal(ResultCode.UnknownError, _reader.BaseUHF.Inventory6c(BankType.TID, 0, 6, "PASSWORD"));
+            Assert.Equal(new[] { Epc1, Epc2 }, Inventory());
         }
 
         [Fact]

@@ -1025,6 +1025,20 @@ namespace evroBex.UHF
                 uniLogger.E(TAG, string.Format("Inventory6cUserSpecify() - Failed to assert action - {0}", e));
                 return _reader.LastError;
             }
+            uint accessPassword;
+            try
+            {
+                // The password is parsed as hexadecimal: "0000ABCD" becomes 43981. More than
+                // eight hex digits overflows a UInt32 and throws, and a non-hex character
+                // throws a FormatException.
+                accessPassword = Convert.ToUInt32(password, 16);
+            }
+            catch (Exception e)
+            {
+                _reader.LastError = ResultCode.UnknownError;
+                uniLogger.E(TAG, string.Format("Inventory6cUserSpecify() - Failed to parse password - {0}", e));
+                return _reader.LastError;
+            }
             if (_cancellationTokenSource != null)
             {
                 Stop();
@@ -1033,17 +1047,14 @@ namespace evroBex.UHF
             lock (_lockModule)
             {
                 _reader.ActionState = ActionState.Inventory6c;
-                // This is the same asynchronous pattern as the plain inventory. The parse and
-                // casts inside the task run on the pool thread, so a bad password or an
-                // out-of-range argument fails inside the task and is not seen by this caller.
+                // This is the same asynchronous pattern as the plain inventory. The password is
+                // parsed before the task is queued, so a bad password is returned to this caller.
                 Task.Run(() =>
                 {
-                    // The password is parsed as hexadecimal: "0000ABCD" becomes 43981. More than
-                    // eight hex digits overflows a UInt32 and throws, and a non-hex character
-                    // throws a FormatException. offset is truncated to 16 bits and length to 8
-                    // bits, so a length of 300 is sent as 44.
+                    // offset is truncated to 16 bits and length to 8 bits, so a length of 300 is
+                    // sent as 44.
                     _reader.LastError = ResultCodeConvert.ValueOf(UHFModule.TagInventoryUserSpecify(
-                        Convert.ToUInt32(password, 16), bankType, (ushort)offset, (byte)length));
+                        accessPassword, bankType, (ushort)offset, (byte)length));
                 }, _cancellationTokenSource.Token);
             }
             uniLogger.I(TAG, "Inventory6cUserSpecify()");

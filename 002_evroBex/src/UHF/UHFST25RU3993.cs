@@ -1441,9 +1441,8 @@ namespace evroBex.UHF
             var sku = _reader.SKU;
             var firmwareVer = ModuleUHFST25RU3993.GetRP902VersionCode(version);
 
-            // The EU SKU has no case here, so isSupported stays false and every band set on an EU
-            // unit is rejected with NotSupported. Other SKUs also get false for any band not
-            // listed under them.
+            // Each SKU gets false for any band not listed under it, and that band is rejected
+            // with NotSupported.
             switch (sku)
             {
                 // An unknown SKU accepts every band, so the firmware version is not checked in
@@ -1484,6 +1483,10 @@ namespace evroBex.UHF
                         // This condition matches the Japan250mW rule in SupportedGlobalBand.
                         isSupported = (firmwareVer >= 10011 && firmwareVer < 10100) || (firmwareVer >= 10107);
                     }
+                    break;
+
+                case SKUType.EU:
+                    isSupported = globalBandType == GlobalBandType.Europe;
                     break;
             }
             return isSupported;

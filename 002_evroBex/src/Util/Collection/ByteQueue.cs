@@ -356,7 +356,8 @@ namespace evroBex.Util.Collection
         {
             // Grows by whole multiples of the current capacity, e.g. capacity 10240, free 100,
             // request 500 -> (500/100 + 1) * 10240 = 61440 more bytes.
-            int blocks = (size / FreeSize() + 1) * _data.Length;
+            int free = FreeSize();
+            int blocks = ((free > 0 ? size / free : size / _data.Length) + 1) * _data.Length;
 
             byte[] data = new byte[_data.Length + blocks];
 

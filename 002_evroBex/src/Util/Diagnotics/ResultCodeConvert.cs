@@ -30,6 +30,7 @@ namespace evroBex.Util.Diagnotics
                     resultCode = ResultCode.MemoryOverrun;
                     break;
                 case -71:
+                    resultCode = ResultCode.OtherError;
                     break;
                 case -70:
                     resultCode = ResultCode.NotSupported;

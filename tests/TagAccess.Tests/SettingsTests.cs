@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using evroBex;
 using evroBex.UHF.Params;
 using TagAccess.Models;
@@ -68,6 +69,21 @@ namespace TagAccess.Tests
 
             Assert.Equal(settings.ToJsonString(), new AntennaSettings { Antenna = parsed }.ToJsonString());
             Assert.Equal(evroBex.AntennaState.Off, Enum.Parse<evroBex.AntennaState>(parsed[1].State));
+
+            // A PC whose decimal mark is a comma writes the same text.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Assert.Equal(2550, AntennaSettings.ParseString(settings.ToString())[1].PowerLevel);
+                Assert.Equal(2550, AntennaSettings.ParseString(AntennaSettings.ToString(settings.Antenna))[1].PowerLevel);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -182,6 +182,7 @@ namespace TagAccess.Models.Config
             {
                 str.Append(
                         string.Format(
+                                System.Globalization.CultureInfo.InvariantCulture,
                                 "{0} {1}: {2}, {3}ms, {4}dbm\n",
                                 General.Translate("Antenna"),
                                 antennaSetting.Id,
@@ -205,6 +206,7 @@ namespace TagAccess.Models.Config
             {
                 str.Append(
                         string.Format(
+                                System.Globalization.CultureInfo.InvariantCulture,
                                 "{0} {1}: {2}, {3}ms, {4}dbm\n",
                                 General.Translate("Antenna"),
                                 antennaSetting.Id,

@@ -285,8 +285,8 @@ namespace TagAccess.Models.Config
 
         private void Release() 
         {
-            Basic.Clear();
-            Advanced.Clear();
+            Basic = null;
+            Advanced = null;
         }
     }
 
@@ -310,7 +310,7 @@ namespace TagAccess.Models.Config
 
         ~DataEditingRule()
         {
-            Actions.Clear();
+            Actions = null;
         }
 
         public DataEditingRule Copy() 

@@ -24,7 +24,7 @@ namespace TagAccess.Models.Config
 
         ~RM300PProfiles()
         {
-            this.Profiles.Clear();
+            this.Profiles = null;
         }
 
         /// <summary>

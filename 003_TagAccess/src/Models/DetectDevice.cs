@@ -159,7 +159,7 @@ namespace TagAccess.Models
                     if (classGuid != null && classGuid.ToString().ToUpper() == "{4D36E978-E325-11CE-BFC1-08002BE10318}")
                     {
                         var descript = obj.GetPropertyValue("Caption").ToString();//設備完整名字 COM+數字
-                        var manufacturer = obj.GetPropertyValue("Manufacturer").ToString();//設備製造商
+                        var manufacturer = obj.GetPropertyValue("Manufacturer")?.ToString();//設備製造商
                         var deviceId = obj.GetPropertyValue("PnpDeviceID").ToString();//設備ID
                         var portName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + deviceId + @"\Device Parameters",
                             "PortName", "")

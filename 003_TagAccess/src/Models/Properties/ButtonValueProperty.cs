@@ -116,7 +116,7 @@ namespace TagAccess.Models.Properties
                                 }
                             }
                         }
-                        else if (HomeReader.ConnectState == ConnectState.Connected)
+                        else if (HomeReader != null && HomeReader.ConnectState == ConnectState.Connected)
                         {
                             // This blocks the calling thread for 300 ms before FixedFreq is read.
                             System.Threading.Thread.Sleep(300);

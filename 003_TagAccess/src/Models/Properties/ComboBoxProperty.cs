@@ -47,7 +47,7 @@ namespace TagAccess.Models.Properties
                     // with that item's Value.
                     _doNotTrigger = _selectedItem == null;
                     _selectedItem = value;
-                    if (_doNotTrigger)
+                    if (_doNotTrigger || _selectedItem == null)
                     {
                         return;
                     }

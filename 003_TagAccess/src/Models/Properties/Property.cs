@@ -194,10 +194,10 @@ namespace TagAccess.Models.Properties
                     return false;
                 }
 
-                // The match against existing profile names is exact and case-sensitive.
+                // The trimmed name is matched exactly and case-sensitively against existing profile names.
                 foreach (var key in Setting.ValueDictionary.Keys)
                 {
-                    if (key == (parameter as string))
+                    if (key == ((string)parameter).Trim())
                     {
                         var dialogService = new DialogService();
                         var vm = new MessageDialogViewModel

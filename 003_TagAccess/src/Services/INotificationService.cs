@@ -21,7 +21,6 @@ namespace TagAccess.Services
         LowBatteryPower, // Caution low battery power
         Exit, // Exit application
 
-        Information = Message, // The plain message balloon
         Reconnect = Disconnect, // Home device disconnected, waiting to reconnect
     }
 

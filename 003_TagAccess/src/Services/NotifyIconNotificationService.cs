@@ -31,7 +31,7 @@ namespace TagAccess.Services
                 _notifyIcon.CloseBalloon();
                 switch (notificationType)
                 {
-                    case NotificationType.Information:
+                    case NotificationType.Message:
                         break;
                     case NotificationType.NoHomeDevice:
                     case NotificationType.Connect:

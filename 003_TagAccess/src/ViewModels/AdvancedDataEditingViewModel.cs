@@ -319,9 +319,12 @@ namespace TagAccess.ViewModels
                 {
                     switch (_dialogType)
                     {
-                        // A rename is not blocked by a match, since its dialog starts with the
-                        // rule's own current name. Only AddRule treats a match as an error.
+                        // A rename is not blocked by a match with the rule's own current name,
+                        // since its dialog starts with it. A match with another rule is an error.
                         case DialogType.RenameRule:
+                            if (rule.Name == RuleListViewModel.SelectedRuleName)
+                                break;
+                            goto case DialogType.AddRule;
                         case DialogType.Insert:
                             break;
                         case DialogType.AddRule:

@@ -245,7 +245,7 @@ namespace TagAccess.ViewModels
 
         public void ResetKillConfirmResultCode()
         {
-            this.DeviceConfigViewModel.TagOperationsViewModel.TagOperationViewModel.EditingEpcBankViewModel.ResetResultCode();
+            this.DeviceConfigViewModel.TagOperationsViewModel.TagOperationViewModel.KillConfirmViewModel.ResetResultCode();
         }
 
         public void AddFindingTagViewModelEventArgs(TagReadEventArgs e)

@@ -191,13 +191,28 @@ namespace TagAccess.ViewModels.DeviceInfo
             // token.
             while (!taskToken.IsCancellationRequested)
             {
-                var result = _homeReader.FirmwareUpdate(_firmwareFilePath);
-                // A zero result means success. Any other value is shown as a failure.
-                if (result != 0) { FailedVisibility = Visibility.Visible; }
+                bool failed;
+                try
+                {
+                    // A zero result means success. Any other value is shown as a failure.
+                    failed = _homeReader.FirmwareUpdate(_firmwareFilePath) != 0;
+                }
+                catch (Exception)
+                {
+                    failed = true;
+                }
+                if (failed) { FailedVisibility = Visibility.Visible; }
                 else { CompletedVisibility = Visibility.Visible; }
 
                 UploadingVisibility = Visibility.Collapsed;
-                CancelUploading();
+                try
+                {
+                    CancelUploading();
+                }
+                catch (Exception)
+                {
+                    break;
+                }
             }
         }
 

@@ -236,7 +236,7 @@ namespace TagAccess.ViewModels.Dialog
                 case GPIO.GPIO2:
                     foreach (var item in GPIO2DirectionItems)
                     {
-                        if (item.Name.Equals(directionText))
+                        if (item.Value.Equals(directionText))
                         {
                             return index;
                         }
@@ -250,7 +250,7 @@ namespace TagAccess.ViewModels.Dialog
 
                     foreach (var item in GPIO2StateItems)
                     {
-                        if (item.Name.Equals(stateText))
+                        if (item.Value.Equals(stateText))
                         {
                             return index;
                         }
@@ -263,7 +263,7 @@ namespace TagAccess.ViewModels.Dialog
                 case GPIO.GPIO3:
                     foreach (var item in GPIO3DirectionItems)
                     {
-                        if (item.Name.Equals(directionText))
+                        if (item.Value.Equals(directionText))
                         {
                             return index;
                         }
@@ -275,7 +275,7 @@ namespace TagAccess.ViewModels.Dialog
 
                     foreach (var item in GPIO3StateItems)
                     {
-                        if (item.Name.Equals(stateText))
+                        if (item.Value.Equals(stateText))
                         {
                             return index;
                         }
@@ -288,7 +288,7 @@ namespace TagAccess.ViewModels.Dialog
                 case GPIO.GPIO4:
                     foreach (var item in GPIO4DirectionItems)
                     {
-                        if (item.Name.Equals(directionText))
+                        if (item.Value.Equals(directionText))
                         {
                             return index;
                         }
@@ -300,7 +300,7 @@ namespace TagAccess.ViewModels.Dialog
 
                     foreach (var item in GPIO4StateItems)
                     {
-                        if (item.Name.Equals(stateText))
+                        if (item.Value.Equals(stateText))
                         {
                             return index;
                         }
@@ -311,7 +311,7 @@ namespace TagAccess.ViewModels.Dialog
                     break;
             }
 
-            // Reached when no item name matches, or when key is none of the three pins.
+            // Reached when no item value matches, or when key is none of the three pins.
             return 0;
         }
 

@@ -302,8 +302,8 @@ namespace TagAccess.ViewModels
         }));
 
         /// <summary>
-        /// UpdateUI runs here before the view has loaded. While _loaded is false, no change
-        /// handlers are attached yet; OnLoaded attaches them.
+        /// UpdateUI runs here before the view has loaded; its UpdateValue calls already attach the
+        /// change handlers, and OnLoaded attaches them without doubling.
         /// </summary>
         public EditingEpcViewModel(TagOperationsViewModel TagOperationsViewModel, TagOperationOptions tagOperationOptions) : base()
         {
@@ -327,6 +327,7 @@ namespace TagAccess.ViewModels
             {
                 foreach (var item in EditingEpcProperty)
                 {
+                    ((BaseProperty)item).PropertyChangeEvent -= OnPropertyChangeEvent;
                     ((BaseProperty)item).PropertyChangeEvent += OnPropertyChangeEvent;
                 }
 
@@ -387,6 +388,7 @@ namespace TagAccess.ViewModels
             {
                 foreach (var item in EditingEpcProperty)
                 {
+                    ((BaseProperty)item).PropertyChangeEvent -= OnPropertyChangeEvent;
                     ((BaseProperty)item).PropertyChangeEvent += OnPropertyChangeEvent;
                 }
             }

@@ -228,6 +228,13 @@ namespace TagAccess.ViewModels
             // Setting it from login alone is enough, since the setter also requires a Ready
             // connection.
             AdminEnabled = _isLogin;
+            Task.Run(new Action(() =>
+            {
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    UpdateUI();
+                }));
+            }));
         }
 
         /// <summary>

@@ -136,6 +136,7 @@ namespace TagAccess.ViewModels {
             // Subscribes only once. After that, UpdateUI subscribes the rows it rebuilds itself.
             if (!_loaded) {
                 foreach (var item in ReadTagProperty) {
+                    ((BaseProperty)item).PropertyChangeEvent -= OnPropertyChangeEvent;
                     ((BaseProperty)item).PropertyChangeEvent += OnPropertyChangeEvent;
                 }
                 _loaded = true;
@@ -179,6 +180,7 @@ namespace TagAccess.ViewModels {
 
             if (_loaded) {
                 foreach (var item in ReadTagProperty) {
+                    ((BaseProperty)item).PropertyChangeEvent -= OnPropertyChangeEvent;
                     ((BaseProperty)item).PropertyChangeEvent += OnPropertyChangeEvent;
                 }
             }

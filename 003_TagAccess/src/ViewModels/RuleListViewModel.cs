@@ -69,7 +69,7 @@ namespace TagAccess.ViewModels {
                 DataEditingRuleProperty oldProperty = null;
                 DataEditingRuleProperty newProperty = null;
                 foreach (DataEditingRuleProperty item in Rules) {
-                    if (item.Selected) {
+                    if (item.Selected && e.RuleName != item.Name) {
                         item.Selected = false;
                         oldProperty = item;
                     }

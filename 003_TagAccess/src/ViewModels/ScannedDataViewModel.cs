@@ -794,14 +794,14 @@ namespace TagAccess.ViewModels
                         // 開啟另一執行緒
                         Task.Delay(200).ContinueWith(t =>
                         {
-                            _tagOperationsViewModel.DoInventory(true);  // Start scanned on device
                             IsStartScannedData = true;
                             UpdateUI(true);
+                            _tagOperationsViewModel.DoInventory(true);  // Start scanned on device
                             ExportEnabled = false;
                             ScannedDataText = General.Translate("StopScan");
                             ScannedDataButtonStyle = ScannedDataButtonStyle.StopScan; // 更新為盤點狀態的樣式
                             _tagOperationsViewModel.DisableTagOperation(true);
-                        });
+                        }, TaskScheduler.FromCurrentSynchronizationContext());
 
                         // Stop and reset set the source to null after cancelling. A cancelled
                         // source cannot be reused, so each new start creates a fresh source and
@@ -1407,6 +1407,7 @@ namespace TagAccess.ViewModels
                 foreach (var item in InventoryTableItemsProperty)
                 {
                     // 設置監控事件
+                    item.PropertyChangeEvent -= OnPropertyChangeEvent;
                     item.PropertyChangeEvent += OnPropertyChangeEvent;
                 }
             }

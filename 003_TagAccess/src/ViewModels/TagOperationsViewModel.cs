@@ -134,6 +134,7 @@ namespace TagAccess.ViewModels
         {
             // Only the tag-operation pane is told about login changes. The inventory pane is not.
             _isLogin = isLogin;
+            NotifyPropertyChanged(nameof(AdminVisiable));
 
             TagOperationViewModel.NotifyLoginChanged(_isLogin);
         }

@@ -15,7 +15,9 @@ namespace TagAccess.Views {
         }
 
         ~PrefixSuffixDialogView() {
-            _requestInsert.InsertRequested -= OnInsertRequested;
+            if(_requestInsert != null) {
+                _requestInsert.InsertRequested -= OnInsertRequested;
+            }
         }
 
         /// <summary>

@@ -12,7 +12,9 @@ namespace TagAccess.Views {
         }
 
         ~ReplaceDialogView() {
-            _requestInsert.InsertRequested -= OnInsertRequested;
+            if(_requestInsert != null) {
+                _requestInsert.InsertRequested -= OnInsertRequested;
+            }
         }
 
         /// <summary>

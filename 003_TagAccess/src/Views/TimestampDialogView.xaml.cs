@@ -16,7 +16,9 @@ namespace TagAccess.Views {
         }
 
         ~TimestampDialogView() {
-            _requestInsert.InsertRequested -= OnInsertRequested;
+            if(_requestInsert != null) {
+                _requestInsert.InsertRequested -= OnInsertRequested;
+            }
         }
 
         /// <summary>

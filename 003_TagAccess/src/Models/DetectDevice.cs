@@ -168,10 +168,10 @@ namespace TagAccess.Models
                         if (index > 0)
                             descript = descript.Substring(0, index);
                         Trace("-----------------------------------");
-                        Trace("Port Name:    " + (string)portName);
-                        Trace("Description:  " + (string)descript);
-                        Trace("Manufacturer: " + (string)manufacturer);
-                        Trace("Device ID:    " + (string)deviceId);
+                        Trace("Port Name:    " + portName);
+                        Trace("Description:  " + descript);
+                        Trace("Manufacturer: " + manufacturer);
+                        Trace("Device ID:    " + deviceId);
                         Trace("-----------------------------------");
                         if (portNames.Contains(portName) && !deviceId.Contains(BluetoothService.SerialPort.ToString().ToUpper()))
                         {

@@ -393,7 +393,7 @@ public class STUHFL_T_Vibrator
             byte _nativeVib = 0;
             STUHFL_ERR error = NativeMethods.Get_Vibrator(ref _nativeVib);
             // Only a reported value of exactly 1 means on. Every other byte reads as off.
-            _vibrator = (_nativeVib == 1) ? true : false;
+            _vibrator = _nativeVib == 1;
             return error;
         }
         catch (System.DllNotFoundException exception)

@@ -337,7 +337,7 @@ namespace TagAccess.ViewModels
             {
                 // Every reader with an equal serial number is flagged, so duplicates all become
                 // home; the shown list is then rebuilt with the last category.
-                d.HomeDevice = d.SerialNumber == serialNumber ? true : false;
+                d.HomeDevice = d.SerialNumber == serialNumber;
             }
 
             UpdateList(_lastCategory);
@@ -352,7 +352,7 @@ namespace TagAccess.ViewModels
             foreach (var d in _availableDevices)
             {
                 // The match is exact here, unlike the case-insensitive match in Clear.
-                d.HomeDevice = d.BTMACAddress == btMACAddress ? true : false;
+                d.HomeDevice = d.BTMACAddress == btMACAddress;
             }
 
             UpdateList(_lastCategory);

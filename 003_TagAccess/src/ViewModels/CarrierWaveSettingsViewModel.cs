@@ -325,7 +325,7 @@ public class CarrierWaveSettingsViewModel : BaseViewModel, IDisposable
                 case ConfigID.CarrierWaveEnable:
                     // Switching carrier wave on locks the random-data enable row, since only one
                     // test may run at a time.
-                    _diagnosticViewModel.SetCarrierWaveEnableFlag(item.Value == "On" ? true : false);
+                    _diagnosticViewModel.SetCarrierWaveEnableFlag(item.Value == "On");
                     break;
                 case ConfigID.CarrierWaveAntenna:
                     // For example, "Antenna3" is stored as "3".

@@ -173,7 +173,7 @@ namespace TagAccess.ViewModels
         public DelegateCommand FindDeviceCommand => _findDeviceCommand ?? (_findDeviceCommand = new DelegateCommand(FindDevice));
         public DelegateCommand DisconnectCommand => _disconnectCommand ?? (_disconnectCommand = new DelegateCommand(Disconnect));
 
-        private bool _canFirmwareUpdate => ConnectState == ConnectState.Connected ? true : false;
+        private bool _canFirmwareUpdate => ConnectState == ConnectState.Connected;
         public ICommand FirmwareUpdateCommand { get; set; }
         public DelegateCommand ExtendCommand => _extendCmd ?? (_extendCmd = new DelegateCommand(OnExtend));
         public event Action FindDeviceEvent;

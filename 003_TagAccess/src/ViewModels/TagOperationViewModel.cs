@@ -16,7 +16,7 @@ namespace TagAccess.ViewModels
     {
         private TagOperationsSettings _settings;
 
-        public bool AdminVisiable => _isLogin ? true : false;
+        public bool AdminVisiable => _isLogin;
         private bool _isLogin;
         public TagOperationProfileViewModel TagOperationProfileViewModel { get; set; }
         public EditingEpcViewModel EditingEpcViewModel { get; set; }

@@ -20,7 +20,7 @@ namespace TagAccess.ViewModels
         private readonly MainViewModel _mainViewModel;
         private TagOperationsSettings _settings;
 
-        public bool AdminVisiable => _isLogin ? true : false;
+        public bool AdminVisiable => _isLogin;
         private bool _isLogin;
         /// <summary>
         /// The panel starts expanded.

@@ -334,7 +334,7 @@ public class TxRandomDataSettingsViewModel : BaseViewModel, IDisposable
                 case ConfigID.TxRandomDataEnable:
                     // Switching random data on locks the carrier wave enable row, since only one
                     // test may run at a time.
-                    _diagnosticViewModel.SetTxRandomDataEnableFlag(item.Value == "On" ? true : false);
+                    _diagnosticViewModel.SetTxRandomDataEnableFlag(item.Value == "On");
                     break;
                 case ConfigID.TxRandomDataAntenna:
                     // For example, "Antenna3" is stored as "3".

@@ -18,8 +18,8 @@ namespace evroBex.Device.Params
         public DisplayTags(ReadOnceState readOnce, BeepAndVibrateState beepAndVibrate)
         {
             // Any state other than On, including undefined byte values, maps to false.
-            ReadOnce = (readOnce == ReadOnceState.On) ? true : false;
-            BeepAndVibrate = (beepAndVibrate == BeepAndVibrateState.On) ? true : false;
+            ReadOnce = readOnce == ReadOnceState.On;
+            BeepAndVibrate = beepAndVibrate == BeepAndVibrateState.On;
         }
 
 

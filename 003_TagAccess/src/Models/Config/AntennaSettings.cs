@@ -177,26 +177,7 @@ namespace TagAccess.Models.Config
 
         public override string ToString()
         {
-            var str = new System.Text.StringBuilder();
-            foreach (AntennaSetting antennaSetting in Antenna)
-            {
-                str.Append(
-                        string.Format(
-                                System.Globalization.CultureInfo.InvariantCulture,
-                                "{0} {1}: {2}, {3}ms, {4}dbm\n",
-                                General.Translate("Antenna"),
-                                antennaSetting.Id,
-                                antennaSetting.State,
-                                antennaSetting.DwellTime,
-                                antennaSetting.PowerLevel / 100.0));
-            }
-
-            // Removes the final newline. An empty list gives "".
-            if (str.Length > 0 && str[str.Length - 1].Equals('\n'))
-            {
-                str.Remove(str.Length - 1, 1);
-            }
-            return str.ToString();
+            return ToString(Antenna);
         }
 
         public static string ToString(List<AntennaSetting> antennaSettings)
@@ -215,6 +196,7 @@ namespace TagAccess.Models.Config
                                 antennaSetting.PowerLevel / 100.0));
             }
 
+            // Removes the final newline. An empty list gives "".
             if (str.Length > 0 && str[str.Length - 1].Equals('\n'))
             {
                 str.Remove(str.Length - 1, 1);

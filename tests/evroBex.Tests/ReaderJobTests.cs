@@ -40,6 +40,9 @@ namespace evroBex.Tests
             var user = reader.Read(BankType.User, 0, 8);
             Assert.Equal(ResultCode.NoError, user.ResultCode);
             Assert.Equal(Rp902StandIn.UserOfFirstTag, user.Data);
+            reader.SelectTag(Rp902StandIn.Epcs[1]);
+            Assert.Equal(Rp902StandIn.UserOfSecondTag, reader.Read(BankType.User, 0, 40).Data);
+            reader.SelectTag(epc);
 
             const string newEpc = "300833B2DDD9014000000001";
             Assert.Equal(ResultCode.NoError, reader.Write(BankType.EPC, 2, newEpc));

@@ -28,6 +28,7 @@ namespace evroBex.Tests
         };
 
         public const string UserOfFirstTag = "00112233445566778899AABBCCDDEEFF";
+        public static readonly string UserOfSecondTag = string.Concat(System.Linq.Enumerable.Repeat(UserOfFirstTag, 5));
 
         private readonly string _dir;
         private readonly string _link;
@@ -46,7 +47,7 @@ namespace evroBex.Tests
             File.WriteAllLines(tagFile, new[]
             {
                 Epcs[0] + ",E2801170200012345678ABCD," + UserOfFirstTag,
-                Epcs[1] + ",E2801170200012345678ABCE",
+                Epcs[1] + ",E2801170200012345678ABCE," + UserOfSecondTag,
                 Epcs[2],
             });
             setenv("TAGACCESS_STANDIN_TAGS", tagFile, 1);

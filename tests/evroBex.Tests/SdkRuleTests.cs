@@ -1,4 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using evroBex.Params;
+using evroBex.Reader;
+using evroBex.Transport;
+using evroBex.UHF.Module;
+using evroBex.UHF.Params;
 using evroBex.Util.Collection;
 using evroBex.Util.Diagnotics;
 using STUHFL_cs;
@@ -7,7 +13,8 @@ using Xunit;
 namespace evroBex.Tests
 {
     /// <summary>
-    /// Rules the reader jobs rest on: the transports' receive queue and the RP902 result codes.
+    /// Rules the reader jobs rest on: the transports' receive queue, the RP902 result codes and each
+    /// module reporting through its own reader.
     /// </summary>
     public class SdkRuleTests
     {
@@ -28,6 +35,20 @@ namespace evroBex.Tests
         public void TagPrivilegeErrorIsNotSuccess()
         {
             Assert.NotEqual(ResultCode.NoError, ResultCodeConvert.ValueOf(STUHFL_ERR.GEN2_ERRORCODE_PRIVILEGES));
+        }
+
+        [Fact]
+        public void EachModuleReportsThroughItsOwnReader()
+        {
+            var first = new UHFReader(new TransportSerial(DeviceType.RP902, "COM97", Rp902StandIn.BaudRate));
+            var second = new UHFReader(new TransportSerial(DeviceType.RP902, "COM98", Rp902StandIn.BaudRate));
+            var states = new List<ActionStateEventArgs>();
+            first.ActionStateChangedEvent += (s, e) => states.Add(e);
+            var module = new ModuleUHFST25RU3993(first, first.Protocol);
+            new ModuleUHFST25RU3993(second, second.Protocol);
+
+            Assert.NotEqual(ResultCode.NoError, module.ReadMemory(BankType.User, 0, 1, "not hex"));
+            Assert.Single(states);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace evroBex.UHF.Module
         /// <summary>
         /// 模块UHF协议
         /// </summary>
-        public static IProtocol Protocol { get; private set; }
+        public IProtocol Protocol { get; private set; }
         
         /// <summary>
         /// 获取或设置在中止尝试之前等待的超时时间
@@ -73,7 +73,6 @@ namespace evroBex.UHF.Module
         {
             _reader = reader;
             ModuleUHFType = moduleUHFType;
-            // Overwrites the protocol for every existing module.
             Protocol = protocol;
             Timeout = DEFAULT_TIMEOUT;
         }
@@ -85,8 +84,7 @@ namespace evroBex.UHF.Module
         /// <param name="moduleUHFType">uhf模块类型</param>
         public BaseModuleUHF(IReader reader, ModuleUHFType moduleUHFType)
         {
-            // This overload leaves Protocol as it was, either null or whatever was set by an
-            // earlier module.
+            // This overload leaves Protocol null.
             _reader = reader;
             ModuleUHFType = moduleUHFType;
             Timeout = DEFAULT_TIMEOUT;

@@ -52,7 +52,7 @@ namespace evroBex.UHF.Module
         private Dictionary<int, SelectMask6cParam> _selectMaskList = new Dictionary<int, SelectMask6cParam>();
         // For AnsyCallback
         private InventoryCycleDelegate cycleDelegate = InventoryCycle;
-        private InventoryFinishedDelegate finishedDelegate = InventoryFinished;
+        private InventoryFinishedDelegate finishedDelegate;
         private static double _inventoryGValue = 0;
 
         /// <summary>
@@ -73,6 +73,7 @@ namespace evroBex.UHF.Module
             : base(reader, ModuleUHFType.ST25RU3993, protocol)
         {
             TAG = "ModuleUHFST25RU3993";
+            finishedDelegate = InventoryFinished;
 
             for (var i = 0; i < SELECT_MASK_MAX_SIZE; i++)
                 _selectMaskList.Add(i, InitSelectMask6cParam());
@@ -121,7 +122,7 @@ namespace evroBex.UHF.Module
             return STUHFL_ERR.NO_ERROR;
         }
 
-        private static STUHFL_ERR InventoryFinished(STUHFL_T_Inventory data)
+        private STUHFL_ERR InventoryFinished(STUHFL_T_Inventory data)
         {
             uniLogger.I("ModuleUHFST25RU3993", "runner finished..");
 
@@ -1482,10 +1483,8 @@ namespace evroBex.UHF.Module
                     var version_int = GetRP902VersionCode(version);
 
                     // Gen2 word offsets: a length of N words asks for 2*N bytes, so 33 words or
-                    // more gives over 64 bytes and reaches this branch. Only RP902 firmware below
-                    // the listed versions is refused here; for any other version text, or a newer
-                    // RP902, ret keeps the NoError value from SetSelectMask and no read is
-                    // executed.
+                    // more gives over 64 bytes and reaches this branch. RP902 firmware below the
+                    // listed versions is refused; a newer RP902 runs the read.
                     if (version_int < 10015 ||
                         version_int >= 10100 && version_int < 10111)
                     {
@@ -1494,7 +1493,11 @@ namespace evroBex.UHF.Module
                                          "RP902 Android version must be grant than 1.0.15\n" +
                                          "RP902 iOS version must be grant than 1.1.11");
                     }
+                    else
+                        ret = ResultCodeConvert.ValueOf(action.Execute());
                 }
+                else
+                    ret = ResultCode.OutOfRange;
             }
             else
                 ret = ResultCodeConvert.ValueOf(action.Execute());

@@ -242,13 +242,13 @@ namespace TagAccess.ViewModels
                 DiagnosticViewModel.PropertyChangeEvent -= OnPropertyChangeEvent;
 
                 _device = device;
-                Logger.Trace(" +++ DeviceConfigViewModel - Update device setting view model");
-                DeviceSettingsViewModel.Update(_device.DeviceSettings);
-                Logger.Trace(" --- DeviceConfigViewModel - Update device setting view model");
                 if (!_device.HomeDevice)
                 {
                     _device.DeviceSettings.HomeDeviceSettings = null;
                 }
+                Logger.Trace(" +++ DeviceConfigViewModel - Update device setting view model");
+                DeviceSettingsViewModel.Update(_device.DeviceSettings);
+                Logger.Trace(" --- DeviceConfigViewModel - Update device setting view model");
 
                 Logger.Trace("DeviceConfigViewModel - Add property change event");
                 DeviceSettingsViewModel.PropertyChangeEvent += OnPropertyChangeEvent;

@@ -332,9 +332,9 @@ namespace TagAccess.ViewModels
             }
             set
             {
-                // An empty or whitespace EPC shows a message and leaves the state unchanged,
-                // whether the call was meant to start or to stop.
-                if (_readTagEPC.Trim().Length == 0)
+                // Starting with an empty or whitespace EPC shows a message and leaves the state
+                // unchanged; a stop always goes through.
+                if (value && _readTagEPC.Trim().Length == 0)
                 {
                     DialogService ds = new DialogService();
                     MessageDialogViewModel messageDialogViewModel = new MessageDialogViewModel() { Description = General.Translate("NameIsEmpty") + " [" + General.Translate("TagOperationEPC") + "]" };

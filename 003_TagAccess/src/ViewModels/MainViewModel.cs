@@ -1377,10 +1377,7 @@ namespace TagAccess.ViewModels
                                 if (!string.IsNullOrEmpty(data))
                                 {
                                     hexstring = data.Substring(0, 8);
-                                    if (Enum.Parse<OutputEncodingType>(TagOperationOptions.KillEncoding) == OutputEncodingType.ASCII)
-                                    {
-                                        needToAsciiFormat = true;
-                                    }
+                                    needToAsciiFormat = Enum.Parse<OutputEncodingType>(TagOperationOptions.KillEncoding) == OutputEncodingType.ASCII;
                                     if (needToAsciiFormat)
                                     {
                                         hexstring = General.BytesToString(hexstring.ToBytes());
@@ -1504,6 +1501,7 @@ namespace TagAccess.ViewModels
                         // Read again on every connect because the method is stored per device
                         // type.
                         _authHeaderScheme = TagAccessConfig.AuthenticationMethod(HomeReader.DeviceType);
+                        _authBase64String = "";
                         if (TagAccessConfig.AuthenticationMethod(HomeReader.DeviceType) == ConfigID.NetworkDataWedgeBasicAuthentication.ToString())
                         {
                             EncodeAuthorization();
